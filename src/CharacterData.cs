@@ -237,7 +237,7 @@ public class CharacterData
 
 					// An equal tier still replaces the old upgrade. A lower tier or a no-effect
 					// upgrade is dropped without being added.
-					if (homeUpgrade.tier < oldHomeUpgrade.tier || homeUpgrade.effectType == PerkEffectType.None)
+					if (homeUpgrade.tier < oldHomeUpgrade.tier || homeUpgrade.effectType == Perk.EffectType.None)
 					{
 						return;
 					}
@@ -623,7 +623,7 @@ public class CharacterData
 		equipmentPerks.Clear();
 		for (int i = 0; i < selectedEquipment.Count; i++)
 		{
-			if (Equipment.GetEquipmentPerk(selectedEquipment[i]).effectType != PerkEffectType.None)
+			if (Equipment.GetEquipmentPerk(selectedEquipment[i]).effectType != Perk.EffectType.None)
 			{
 				equipmentPerks.Add(Equipment.GetEquipmentPerk(selectedEquipment[i]));
 			}

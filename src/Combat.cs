@@ -660,7 +660,7 @@ public class Combat : MonoBehaviour {
 		killer.attack.hasHit = true;
 		AttackResult attack = GetHitResult ( killer , victim );
 
-		if ( attack.resultType != CombatHitDisplay.HitResultType.Unopposed ) {
+		if ( attack.resultType != CombatHitDisplay.HitResultType.None && attack.resultType != CombatHitDisplay.HitResultType.Draw ) {
 			RegisterHit ( killer , victim , attack );
 			victim.TakeHit ( killer , attack.dominationDifference );		// Register Damage with the victim
 

@@ -32,7 +32,7 @@ public class GameLoader : MonoBehaviour {
         // This gives the spinner one frame to draw before the init work.
         yield return null; 
 
-        BrivoVex.Authentication.Authenticator.Init();
+        SelsavexMedia.Authentication.Authenticator.Init();
 
         SaveManager.Instance.Fix_FBLogin_1_4_17();
 
@@ -58,7 +58,7 @@ public class GameLoader : MonoBehaviour {
         // The wait is counted in frames, not seconds. At 60 fps, 84 frames is about 1.4 s and 32
         // frames about 0.5 s.
         float cycles =
-            BrivoVex.Authentication.Authenticator.HasLoggedIn ?
+            SelsavexMedia.Authentication.Authenticator.HasLoggedIn ?
             fakeLoadCyclesSignedIn :
             fakeLoadCycles;
 		while (cycles > 0) {
@@ -67,6 +67,7 @@ public class GameLoader : MonoBehaviour {
 		}
 
         LoadingSpinner.Instance.Hide();
+        SplashScreen.SplashInitComplete = true;
         StartGame();
 	}
 
@@ -82,7 +83,7 @@ public class GameLoader : MonoBehaviour {
         // Play continues only for a living character past character select; everything else goes
         // to the menu.
         if (Player.GetCharacterData() != null &&
-            Player.GetPlayerData().playerState != PlayerState.CharacterSelect &&
+            Player.GetPlayerData().playerState != PlayerData.State.CharacterSelect &&
             Player.GetCharacterData().isAlive)
         {
 			loadOld = true;

@@ -136,7 +136,8 @@ public class GenericSpawner : MonoBehaviour {
 			job = Job.Make(SpawnAmountAtCoroutine(amount, location));
 			job.Start();
 			job.JobComplete += (bool success) => {
-				if (OnStopSpawning != null)
+				// A finished coroutine has raised OnStopSpawning itself; only a failed one has not.
+				if (!success && OnStopSpawning != null)
 					OnStopSpawning();
 			};
 		} else { StartCoroutine(SpawnAmountAtCoroutine(amount, location)); }

@@ -28,7 +28,8 @@ public class PlayerData
         CombatOutro,
         Funeral,
         Levelup,
-        Aging
+        Aging,
+        CharacterSelect
     }
 #endregion
 

@@ -214,6 +214,8 @@ public class QualityMenu : MonoBehaviour
                     notification.SetActive(false);
                     //Set the quality setting
                     SetQuality(targetQuality);
+                    // Saved even when the level is already active, replacing a deferred level saved earlier.
+                    PlayerPrefs.SetInt("quality_level", targetQuality);
                 }
                 // Shows the target rather than the active level, so after a deferred change the
                 // label names the level used after restart.
@@ -236,6 +238,8 @@ public class QualityMenu : MonoBehaviour
                     notification.SetActive(false);
                     //Set the quality setting
                     SetQuality(targetQuality);
+                    // Saved even when the level is already active, replacing a deferred level saved earlier.
+                    PlayerPrefs.SetInt("quality_level", targetQuality);
                 }
                 currentText.text = "Quality: " + QualitySettings.names[targetQuality];
             }

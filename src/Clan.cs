@@ -1,0 +1,1 @@
+public enum Clan {Elk, Eagle, Darkness, Bear, Clanless, Foreigner}

@@ -1,0 +1,1 @@
+public enum Gamestate {Intro, Play, Over, Uninteractive}

@@ -1,0 +1,1 @@
+public enum Personality {OpenMinded, Conservative, Organized, Impulsive, Social, Loner, Friendly, Selfish, Stable, Moody}

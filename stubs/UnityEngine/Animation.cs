@@ -1,0 +1,290 @@
+// Engine stand-in: Unity's legacy Animation component, clips and states. Nothing is posed; a playing
+// state's time runs with the game clock (Time.time) times its speed, so code that waits for a clip to end sees it end.
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public enum WrapMode
+    {
+        Default = 0,
+        Once = 1,
+        Clamp = 1,
+        Loop = 2,
+        PingPong = 4,
+        ClampForever = 8,
+    }
+
+    public enum PlayMode
+    {
+        StopSameLayer = 0,
+        StopAll = 4,
+    }
+
+    public class AnimationClip : Object
+    {
+        // Unity reads the length from the clip's keys; here whoever makes the clip sets it.
+        public float length { get; set; } = 1f;
+        public float frameRate { get; set; } = 60f;
+        public WrapMode wrapMode { get; set; }
+        public bool legacy { get; set; } = true;
+    }
+
+    public class AnimationState
+    {
+        readonly Animation m_Animation;
+        bool m_Enabled;
+        float m_Time;       // time at the moment m_Stamp
+        float m_Stamp;      // Time.time when m_Time was taken
+        float m_Speed = 1f;
+
+        internal AnimationState(Animation animation, AnimationClip clip, string name)
+        {
+            m_Animation = animation;
+            this.clip = clip;
+            this.name = name;
+            wrapMode = clip.wrapMode;
+        }
+
+        public AnimationClip clip { get; }
+        public string name { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public int layer { get; set; }
+        public float length => clip.length;
+
+        WrapMode EffectiveWrap => wrapMode != WrapMode.Default ? wrapMode : m_Animation.wrapMode;
+
+        // A clip that plays once stops (and rewinds) when it reaches its end.
+        void Settle()
+        {
+            if (!m_Enabled) return;
+            WrapMode wrap = EffectiveWrap;
+            if (wrap == WrapMode.Default || wrap == WrapMode.Once)
+            {
+                float t = m_Time + (Time.time - m_Stamp) * m_Speed;
+                if ((m_Speed >= 0f && t >= length) || (m_Speed < 0f && t <= 0f))
+                {
+                    m_Enabled = false;
+                    m_Time = 0f;
+                }
+            }
+        }
+
+        void Rebase()
+        {
+            m_Time = time;
+            m_Stamp = Time.time;
+        }
+
+        public bool enabled
+        {
+            get { Settle(); return m_Enabled; }
+            set
+            {
+                Rebase();
+                m_Enabled = value;
+            }
+        }
+
+        public float weight
+        {
+            get { return enabled ? 1f : 0f; }
+            set { }
+        }
+
+        public float speed
+        {
+            get { return m_Speed; }
+            set
+            {
+                Rebase();
+                m_Speed = value;
+            }
+        }
+
+        public float time
+        {
+            get
+            {
+                Settle();
+                return m_Enabled ? m_Time + (Time.time - m_Stamp) * m_Speed : m_Time;
+            }
+            set
+            {
+                Settle();
+                m_Time = value;
+                m_Stamp = Time.time;
+            }
+        }
+
+        public float normalizedTime
+        {
+            get { return length > 0f ? time / length : 0f; }
+            set { time = value * length; }
+        }
+    }
+
+    public class Animation : Behaviour, IEnumerable
+    {
+        // Clips in the order they were added, under their state names.
+        List<AnimationClip> m_Clips = new List<AnimationClip>();
+        List<string> m_Names = new List<string>();
+
+        // The states are this component's own (a copy made by Instantiate starts with fresh ones).
+        static readonly ConditionalWeakTable<Animation, List<AnimationState>> s_States = new ConditionalWeakTable<Animation, List<AnimationState>>();
+
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        public WrapMode wrapMode { get; set; }
+
+        List<AnimationState> States
+        {
+            get
+            {
+                List<AnimationState> states;
+                if (!s_States.TryGetValue(this, out states))
+                {
+                    states = new List<AnimationState>();
+                    for (int i = 0; i < m_Clips.Count; i++) states.Add(new AnimationState(this, m_Clips[i], m_Names[i]));
+                    s_States.Add(this, states);
+                }
+                return states;
+            }
+        }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                foreach (AnimationState s in States)
+                {
+                    if (s.name == name) return s;
+                }
+                return null;
+            }
+        }
+
+        public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
+
+        public int GetClipCount() => m_Clips.Count;
+
+        public AnimationClip GetClip(string name)
+        {
+            AnimationState s = this[name];
+            return s == null ? null : s.clip;
+        }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            if (clip == null) return;
+            RemoveClip(newName);
+            List<AnimationState> states = States;
+            m_Clips.Add(clip);
+            m_Names.Add(newName);
+            states.Add(new AnimationState(this, clip, newName));
+        }
+
+        public void RemoveClip(string clipName)
+        {
+            List<AnimationState> states = States;
+            int i = m_Names.IndexOf(clipName);
+            if (i < 0) return;
+            m_Clips.RemoveAt(i);
+            m_Names.RemoveAt(i);
+            states.RemoveAll(s => s.name == clipName);
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                foreach (AnimationState s in States)
+                {
+                    if (s.enabled) return true;
+                }
+                return false;
+            }
+        }
+
+        public bool IsPlaying(string name)
+        {
+            AnimationState s = this[name];
+            return s != null && s.enabled;
+        }
+
+        public bool Play() => clip != null && Play(clip.name);
+
+        public bool Play(PlayMode mode) => Play();
+
+        // Stops the others at once; the clip goes on if it was already playing, else starts from the beginning.
+        public bool Play(string animation)
+        {
+            AnimationState target = this[animation];
+            if (target == null) return false;
+            foreach (AnimationState s in States)
+            {
+                if (s != target && s.enabled)
+                {
+                    s.enabled = false;
+                    s.time = 0f;
+                }
+            }
+            if (!target.enabled)
+            {
+                target.time = 0f;
+                target.enabled = true;
+            }
+            return true;
+        }
+
+        public bool Play(string animation, PlayMode mode) => Play(animation);
+
+        // No blending here: a cross-fade switches at once.
+        public void CrossFade(string animation) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
+
+        // Plays the clip beside the others.
+        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
+        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
+        public void Blend(string animation, float targetWeight, float fadeLength)
+        {
+            AnimationState s = this[animation];
+            if (s == null || s.enabled) return;
+            s.time = 0f;
+            s.enabled = true;
+        }
+
+        // Stopping rewinds, as in Unity.
+        public void Stop()
+        {
+            foreach (AnimationState s in States)
+            {
+                s.enabled = false;
+                s.time = 0f;
+            }
+        }
+
+        public void Stop(string name)
+        {
+            AnimationState s = this[name];
+            if (s == null) return;
+            s.enabled = false;
+            s.time = 0f;
+        }
+
+        public void Rewind()
+        {
+            foreach (AnimationState s in States) s.time = 0f;
+        }
+
+        public void Rewind(string name)
+        {
+            AnimationState s = this[name];
+            if (s != null) s.time = 0f;
+        }
+
+        public void Sample() { }
+    }
+}

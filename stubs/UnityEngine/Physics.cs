@@ -1,0 +1,478 @@
+// Engine stand-in: Unity's physics, kept plain: box, sphere and capsule colliders as world boxes, raycasts,
+// a character controller that moves without being blocked, and trigger enter/exit. Nothing is simulated.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode
+    {
+        Force = 0,
+        Acceleration = 5,
+        Impulse = 1,
+        VelocityChange = 2,
+    }
+
+    public struct Ray
+    {
+        Vector3 m_Origin;
+        Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+
+        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
+        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+
+        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+
+        public override string ToString() => string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction);
+    }
+
+    public struct RaycastHit
+    {
+        internal Collider m_Collider;
+
+        public Collider collider => m_Collider;
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Transform transform => m_Collider == null ? null : m_Collider.transform;
+        public Rigidbody rigidbody => m_Collider == null ? null : m_Collider.attachedRigidbody;
+    }
+
+    public struct LayerMask
+    {
+        // Unity's built-in layers; other names get a user layer (8 and up) the first time they are asked for.
+        static readonly List<string> s_Names = new List<string>
+        {
+            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+        };
+
+        int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            int index = s_Names.IndexOf(layerName);
+            if (index >= 0) return index;
+            if (s_Names.Count >= 32) return -1;
+            s_Names.Add(layerName);
+            return s_Names.Count - 1;
+        }
+
+        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Count ? s_Names[layer] : "";
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames)
+            {
+                int layer = NameToLayer(n);
+                if (layer >= 0) mask |= 1 << layer;
+            }
+            return mask;
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+
+        public bool isTrigger { get; set; }
+
+        // The Rigidbody on this object or the nearest parent.
+        public Rigidbody attachedRigidbody => gameObject == null ? null : GetComponentInParent<Rigidbody>();
+
+        // The world box around the collider (position, rotation and lossy scale of its transform).
+        public Bounds bounds => WorldBounds();
+
+        internal virtual Bounds LocalBounds() => new Bounds(Vector3.zero, Vector3.zero);
+
+        internal virtual Bounds WorldBounds()
+        {
+            Bounds local = LocalBounds();
+            Transform t = transform;
+            Vector3 center = t.TransformPoint(local.center);
+            Vector3 e = Vector3.Scale(local.extents, t.lossyScale);
+            e = new Vector3(Mathf.Abs(e.x), Mathf.Abs(e.y), Mathf.Abs(e.z));
+            Quaternion r = t.rotation;
+            Vector3 ax = r * Vector3.right, ay = r * Vector3.up, az = r * Vector3.forward;
+            Vector3 extents = new Vector3(
+                Mathf.Abs(ax.x) * e.x + Mathf.Abs(ay.x) * e.y + Mathf.Abs(az.x) * e.z,
+                Mathf.Abs(ax.y) * e.x + Mathf.Abs(ay.y) * e.y + Mathf.Abs(az.y) * e.z,
+                Mathf.Abs(ax.z) * e.x + Mathf.Abs(ay.z) * e.y + Mathf.Abs(az.z) * e.z);
+            return new Bounds(center, extents * 2f);
+        }
+
+        // Like Unity, a ray starting inside the collider does not hit it.
+        internal virtual bool IntersectRay(Ray ray, out float distance)
+        {
+            Bounds b = WorldBounds();
+            if (b.Contains(ray.origin) || !b.IntersectRay(ray, out distance))
+            {
+                distance = 0f;
+                return false;
+            }
+            return true;
+        }
+
+        internal bool Live => this && enabled && gameObject.activeInHierarchy;
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default(RaycastHit);
+            float distance;
+            if (!Live || !IntersectRay(ray, out distance) || distance > maxDistance) return false;
+            hitInfo = Physics.MakeHit(this, ray, distance);
+            return true;
+        }
+
+        public Vector3 ClosestPoint(Vector3 position) => WorldBounds().ClosestPoint(position);
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 size { get; set; } = Vector3.one;
+
+        internal override Bounds LocalBounds() => new Bounds(center, size);
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public float radius { get; set; } = 0.5f;
+
+        float WorldRadius()
+        {
+            Vector3 s = transform.lossyScale;
+            return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+        }
+
+        internal override Bounds WorldBounds() => new Bounds(transform.TransformPoint(center), Vector3.one * (WorldRadius() * 2f));
+
+        internal override bool IntersectRay(Ray ray, out float distance)
+        {
+            distance = 0f;
+            Vector3 c = transform.TransformPoint(center);
+            float r = WorldRadius();
+            Vector3 oc = ray.origin - c;
+            float cq = Vector3.Dot(oc, oc) - r * r;
+            if (cq <= 0f) return false;
+            float bq = Vector3.Dot(oc, ray.direction);
+            float disc = bq * bq - cq;
+            if (bq > 0f || disc < 0f) return false;
+            distance = -bq - Mathf.Sqrt(disc);
+            return true;
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public int direction { get; set; } = 1;
+
+        internal override Bounds LocalBounds()
+        {
+            Vector3 size = Vector3.one * (radius * 2f);
+            size[direction] = Mathf.Max(height, radius * 2f);
+            return new Bounds(center, size);
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+
+        // Velocity changes as Unity would give them over one physics step; nothing moves the body here.
+        static Vector3 Change(Vector3 amount, ForceMode mode, float mass)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: return amount * (Time.fixedDeltaTime / mass);
+                case ForceMode.Acceleration: return amount * Time.fixedDeltaTime;
+                case ForceMode.Impulse: return amount / mass;
+                default: return amount;
+            }
+        }
+
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (!isKinematic) velocity += Change(force, mode, mass);
+        }
+
+        public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }
+        public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
+
+        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+        public void AddTorque(Vector3 torque, ForceMode mode)
+        {
+            if (!isKinematic) angularVelocity += Change(torque, mode, mass);
+        }
+
+        public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
+    }
+
+    public class Collision
+    {
+        internal Collider m_Collider;
+
+        public Collider collider => m_Collider;
+        public GameObject gameObject => m_Collider == null ? null : m_Collider.gameObject;
+        public Transform transform => m_Collider == null ? null : m_Collider.transform;
+        public Rigidbody rigidbody => m_Collider == null ? null : m_Collider.attachedRigidbody;
+        public Vector3 relativeVelocity { get; internal set; }
+    }
+
+    public class ControllerColliderHit
+    {
+        internal CharacterController m_Controller;
+        internal Collider m_Collider;
+
+        public CharacterController controller => m_Controller;
+        public Collider collider => m_Collider;
+        public Rigidbody rigidbody => m_Collider == null ? null : m_Collider.attachedRigidbody;
+        public GameObject gameObject => m_Collider == null ? null : m_Collider.gameObject;
+        public Transform transform => m_Collider == null ? null : m_Collider.transform;
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Vector3 moveDirection { get; internal set; }
+        public float moveLength { get; internal set; }
+    }
+
+    [Flags]
+    public enum CollisionFlags
+    {
+        None = 0,
+        Sides = 1,
+        Above = 2,
+        Below = 4,
+    }
+
+    // Moves without being blocked; every collider it touches after a move is reported to its object
+    // with OnControllerColliderHit, as Unity does while the controller is in contact.
+    public class CharacterController : Collider
+    {
+        public float height { get; set; } = 2f;
+        public float radius { get; set; } = 0.5f;
+        public Vector3 center { get; set; } = Vector3.zero;
+        public float slopeLimit { get; set; } = 45f;
+        public float stepOffset { get; set; } = 0.3f;
+        public float skinWidth { get; set; } = 0.08f;
+        public bool isGrounded => true;
+        public Vector3 velocity { get; private set; }
+        public CollisionFlags collisionFlags { get; private set; }
+
+        internal override Bounds LocalBounds() =>
+            new Bounds(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f));
+
+        // speed is per second; its height part is ignored (gravity keeps the controller on the ground).
+        public bool SimpleMove(Vector3 speed)
+        {
+            Vector3 planar = new Vector3(speed.x, 0f, speed.z);
+            Move(planar * Time.deltaTime);
+            velocity = planar;
+            return isGrounded;
+        }
+
+        public CollisionFlags Move(Vector3 motion)
+        {
+            transform.position += motion;
+            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+            collisionFlags = CollisionFlags.Below;
+            if (!Live) return collisionFlags;
+
+            Bounds mine = WorldBounds();
+            foreach (Collider other in Physics.LiveColliders())
+            {
+                if (other == this || other.isTrigger || !mine.Intersects(other.WorldBounds())) continue;
+                if (other.transform.IsChildOf(transform)) continue;
+                var hit = new ControllerColliderHit
+                {
+                    m_Controller = this,
+                    m_Collider = other,
+                    point = other.ClosestPoint(mine.center),
+                    moveDirection = motion.normalized,
+                    moveLength = motion.magnitude,
+                };
+                Vector3 n = mine.center - hit.point;
+                hit.normal = n.sqrMagnitude > 0f ? n.normalized : Vector3.up;
+                gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
+                if (!Live) break;
+            }
+            return collisionFlags;
+        }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = ~0;
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        // Enabled colliders on active objects.
+        internal static List<Collider> LiveColliders()
+        {
+            var list = new List<Collider>();
+            foreach (Collider c in EngineHost.Live<Collider>())
+            {
+                if (c.Live) list.Add(c);
+            }
+            return list;
+        }
+
+        internal static RaycastHit MakeHit(Collider c, Ray ray, float distance)
+        {
+            Vector3 point = ray.GetPoint(distance);
+            Bounds b = c.WorldBounds();
+            Vector3 d = point - b.center;
+            Vector3 rel = new Vector3(
+                b.extents.x > 0f ? d.x / b.extents.x : 0f,
+                b.extents.y > 0f ? d.y / b.extents.y : 0f,
+                b.extents.z > 0f ? d.z / b.extents.z : 0f);
+            Vector3 normal;
+            if (c is SphereCollider) normal = d.normalized;
+            else if (Mathf.Abs(rel.x) >= Mathf.Abs(rel.y) && Mathf.Abs(rel.x) >= Mathf.Abs(rel.z)) normal = new Vector3(Mathf.Sign(rel.x), 0f, 0f);
+            else if (Mathf.Abs(rel.y) >= Mathf.Abs(rel.z)) normal = new Vector3(0f, Mathf.Sign(rel.y), 0f);
+            else normal = new Vector3(0f, 0f, Mathf.Sign(rel.z));
+            return new RaycastHit { m_Collider = c, point = point, distance = distance, normal = normal };
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction) =>
+            Raycast(new Ray(origin, direction), out _, Mathf.Infinity, DefaultRaycastLayers);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) =>
+            Raycast(new Ray(origin, direction), out _, maxDistance, DefaultRaycastLayers);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>
+            Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+
+        public static bool Raycast(Ray ray) => Raycast(ray, out _, Mathf.Infinity, DefaultRaycastLayers);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) =>
+            Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+
+        // The nearest hit among enabled colliders on active objects in the layer mask (triggers included, as by default in Unity).
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            Collider nearest = null;
+            float best = maxDistance;
+            foreach (Collider c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float distance;
+                if (c.IntersectRay(ray, out distance) && distance <= best)
+                {
+                    if (nearest != null && distance == best) continue;
+                    nearest = c;
+                    best = distance;
+                }
+            }
+            if (nearest == null) return false;
+            hitInfo = MakeHit(nearest, ray, best);
+            return true;
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float distance;
+                if (c.IntersectRay(ray, out distance) && distance <= maxDistance) hits.Add(MakeHit(c, ray, distance));
+            }
+            return hits.ToArray();
+        }
+
+        // Trigger pairs that overlapped at the last step.
+        static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        // Like Unity, a pair gives trigger messages only when one of the two is a trigger and one has a
+        // Rigidbody (or is a CharacterController), and colliders of one Rigidbody never trigger each other.
+        static bool CanTrigger(Collider a, Collider b)
+        {
+            if (!a.isTrigger && !b.isTrigger) return false;
+            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+            if (ra != null && ra == rb) return false;
+            return ra != null || rb != null || a is CharacterController || b is CharacterController;
+        }
+
+        // Called by the frame loop each frame: OnTriggerEnter/OnTriggerExit(Collider) to both sides of each
+        // pair that started or stopped overlapping (world boxes). A pair whose collider died or was
+        // disabled is dropped without a message.
+        internal static void Step()
+        {
+            List<Collider> live = LiveColliders();
+            var now = new HashSet<(Collider, Collider)>();
+            var bounds = new Bounds[live.Count];
+            for (int i = 0; i < live.Count; i++) bounds[i] = live[i].WorldBounds();
+            for (int i = 0; i < live.Count; i++)
+            {
+                for (int j = i + 1; j < live.Count; j++)
+                {
+                    if (!CanTrigger(live[i], live[j]) || !bounds[i].Intersects(bounds[j])) continue;
+                    Collider a = live[i], b = live[j];
+                    if (a.GetInstanceID() > b.GetInstanceID()) { Collider t = a; a = b; b = t; }
+                    now.Add((a, b));
+                }
+            }
+
+            var entered = new List<(Collider, Collider)>();
+            foreach (var pair in now) if (!s_Touching.Contains(pair)) entered.Add(pair);
+            var exited = new List<(Collider, Collider)>();
+            foreach (var pair in s_Touching)
+            {
+                if (now.Contains(pair)) continue;
+                if (pair.Item1.Live && pair.Item2.Live) exited.Add(pair);
+            }
+            s_Touching.Clear();
+            s_Touching.UnionWith(now);
+
+            foreach (var pair in entered) SendPair("OnTriggerEnter", pair.Item1, pair.Item2);
+            foreach (var pair in exited) SendPair("OnTriggerExit", pair.Item1, pair.Item2);
+        }
+
+        static void SendPair(string message, Collider a, Collider b)
+        {
+            Send(message, a, b);
+            Send(message, b, a);
+        }
+
+        // To the collider's object, and to its Rigidbody's object when that is another one.
+        static void Send(string message, Collider to, Collider other)
+        {
+            if (!to) return;
+            to.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            Rigidbody body = to.attachedRigidbody;
+            if (body && body.gameObject != to.gameObject)
+                body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}
