@@ -54,7 +54,10 @@ static class Program
 				EngineHost.RunSeconds(0.5f);
 				break;
 			case "tap":
-				Tap(Find(rest));
+				GameObject go = GameObject.Find(rest);
+				if (!go)
+					throw new ArgumentException("no active object named " + rest);
+				Tap(go);
 				break;
 			case "press":
 				string[] nm = rest.Split(' ');
@@ -134,14 +137,13 @@ static class Program
 	static void PrintScreen()
 	{
 		Console.WriteLine("-- scene: " + SceneManager.GetActiveScene().name);
-		if (PlayerController.Instance && PlayerController.Instance.character) Console.WriteLine("DEBUG pos " + PlayerController.Instance.character.transform.position + " moving " + PlayerController.Instance.character.isMoving + " state " + Game.Instance.State);
 		foreach (string s in EngineHost.Screen())
-			Console.WriteLine("   " + s);
+			Console.WriteLine("   " + s.Replace("\n", "\n     "));
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
-				Console.WriteLine("   text " + t.name + ": " + t.text);
+				Console.WriteLine("   text " + t.name + ": " + t.text.Replace("\n", "\n     "));
 		foreach (UnityEngine.UI.Text t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
 			if (t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text))
-				Console.WriteLine("   text " + t.name + ": " + t.text);
+				Console.WriteLine("   text " + t.name + ": " + t.text.Replace("\n", "\n     "));
 	}
 }

@@ -253,6 +253,7 @@ static class Scenes
 		GameObject form = Make("SignInForm", Vector3.zero);
 		hidden.Add(form);
 		SignInForm signIn = form.AddComponent<SignInForm>();
+		Make("SignInTitle", Vector3.zero, form.transform).AddComponent<Text>().text = "Sign in to save in the cloud";
 		Set(signIn, "emailField", Field("Email", form.transform));
 		Set(signIn, "passwordField", Field("Password", form.transform));
 	}
@@ -344,6 +345,8 @@ static class Scenes
 		location.id = Enum.TryParse(scene.Replace("Arena-", "Combat"), out tag) ? tag : Adventure.Tag.CombatEmpty;
 		location.playerOnePos = Marker("LocationOne", -1.5f, place.transform);
 		location.playerTwoPos = Marker("LocationTwo", 1.5f, place.transform);
+		Edge("EdgeLeft", -6);
+		Edge("EdgeRight", 6);
 
 		GameObject go = Make("Combat", Vector3.zero);
 		Combat combat = go.AddComponent<Combat>();
@@ -403,6 +406,16 @@ static class Scenes
 		Transform t = Make(name, new Vector3(x, 0, 0), parent).transform;
 		t.rotation = Quaternion.Euler(0, x < 0 ? 90 : -90, 0);
 		return t;
+	}
+
+	/// <summary>
+	/// The rim of the arena, a trigger from 4 units out: a fighter there steps back no further.
+	/// </summary>
+	static void Edge(string name, float x)
+	{
+		GameObject go = Make(name, new Vector3(x, 1, 0));
+		Box(go, new Vector3(4, 2, 20)).isTrigger = true;
+		Set(go.AddComponent<CombatZone>(), "isEdge", true);
 	}
 
 	static void Local(Component c, float x, float y)

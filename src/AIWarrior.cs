@@ -132,7 +132,7 @@ public class AIWarrior : MonoBehaviour {
 	/// <summary>
 	/// The action whose attack type beats the given one by Combat's domination rules.
 	/// </summary>
-	public static Warrior.Action GetCounter (Attack.Type type) {
+	private static Warrior.Action GetCounter (Attack.Type type) {
 		switch (type) {
 		case Attack.Type.Fast:
 			return Warrior.Action.Power;

@@ -38,10 +38,6 @@ public class CharacterStatDisplay {
 		this.background = background;
 	}
 
-	public bool IsOpen {
-		get { return panel && panel.gameObject.activeSelf; }
-	}
-
 	public void Open () {
 		if (!panel) {
 			GameObject go = new GameObject ("CharacterStatDisplay " + orientation);
@@ -57,7 +53,7 @@ public class CharacterStatDisplay {
 		}
 	}
 
-	public List<string> GetLines () {
+	private List<string> GetLines () {
 		List<string> lines = new List<string> ();
 		lines.Add (data.name);
 		lines.Add ("Level " + data.level);

@@ -51,7 +51,7 @@ public class CombatHitDisplay : MonoBehaviour {
 		}
 	}
 
-	public static string GetTypeName (Attack.Type type) {
+	private static string GetTypeName (Attack.Type type) {
 		switch (type) {
 		case Attack.Type.Fast:
 			return "Fast attack";

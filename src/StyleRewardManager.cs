@@ -16,7 +16,7 @@ public class StyleRewardManager : MonoBehaviour {
 	public const int exhaustedGlory = 15;
 	public const int gloriousDeathGlory = 100;
 
-	public struct Reward {
+	private struct Reward {
 		public string name;
 		public int glory;
 
@@ -45,10 +45,6 @@ public class StyleRewardManager : MonoBehaviour {
 	private List<Reward> rewards = new List<Reward> ();
 	private bool showing;
 	private bool shownAlive;
-
-	public List<Reward> Rewards {
-		get { return rewards; }
-	}
 
 	/// <summary>
 	/// Works the rewards out from the finished fight of this scene's Combat.

@@ -292,7 +292,7 @@ public class Warrior : MonoBehaviour, IWarrior {
 	/// <summary>
 	/// Whether a perk works at this moment of the fight.
 	/// </summary>
-	public bool IsPerkActive (Perk perk) {
+	private bool IsPerkActive (Perk perk) {
 		switch (perk.condition) {
 		case Perk.Condition.Always:
 			return true;
@@ -476,6 +476,9 @@ public class Warrior : MonoBehaviour, IWarrior {
 		bool inPlay = Combat.state == Gamestate.Play;
 		Warrior opponent = Opponent;
 
+		if (Combat.state == Gamestate.Over) {
+			SwitchTimedPerksOff ();
+		}
 		if (inPlay) {
 			UpdateTimedPerks (deltaTime);
 			if (Combat.Instance && Combat.Instance.warriorOne == this && GetComponent<AIWarrior> () == null) {
@@ -604,6 +607,15 @@ public class Warrior : MonoBehaviour, IWarrior {
 		}
 	}
 
+	private void SwitchTimedPerksOff () {
+		RandomActivationTimeLeft = 0;
+		for (int i = 0; i < timedPerks.Count; i++) {
+			if (timedPerks[i].isActive) {
+				SetPerkActive (timedPerks[i], false);
+			}
+		}
+	}
+
 	private void SetPerkActive (Perk perk, bool active) {
 		perk.SetActive (active, this);
 	}
@@ -702,7 +714,7 @@ public class Warrior : MonoBehaviour, IWarrior {
 		}
 	}
 
-	public static Attack.Type GetAttackType (Action action) {
+	private static Attack.Type GetAttackType (Action action) {
 		switch (action) {
 		case Action.Power:
 			return Attack.Type.Power;
@@ -822,11 +834,7 @@ public class Warrior : MonoBehaviour, IWarrior {
 	private void Die () {
 		attack.isLethal = false;
 		state = State.Dead;
-		for (int i = 0; i < timedPerks.Count; i++) {
-			if (timedPerks[i].isActive) {
-				SetPerkActive (timedPerks[i], false);
-			}
-		}
+		SwitchTimedPerksOff ();
 		PlayClip (death);
 		if (OnWarriorDeath != null) {
 			OnWarriorDeath (this);

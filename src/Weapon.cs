@@ -5,10 +5,4 @@ using UnityEngine;
 /// </summary>
 public class Weapon : MonoBehaviour {
 	public Collider hitCol;
-
-	private void Awake () {
-		if (hitCol == null) {
-			hitCol = GetComponentInChildren<Collider>();
-		}
-	}
 }

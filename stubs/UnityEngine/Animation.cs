@@ -1,6 +1,5 @@
 // Engine stand-in: Unity's legacy Animation component, clips and states. Nothing is posed; a playing
 // state's time runs with the game clock (Time.time) times its speed, so code that waits for a clip to end sees it end.
-using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -16,19 +15,11 @@ namespace UnityEngine
         ClampForever = 8,
     }
 
-    public enum PlayMode
-    {
-        StopSameLayer = 0,
-        StopAll = 4,
-    }
-
     public class AnimationClip : Object
     {
         // Unity reads the length from the clip's keys; here whoever makes the clip sets it.
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
     }
 
     public class AnimationState
@@ -50,7 +41,6 @@ namespace UnityEngine
         public AnimationClip clip { get; }
         public string name { get; set; }
         public WrapMode wrapMode { get; set; }
-        public int layer { get; set; }
         public float length => clip.length;
 
         WrapMode EffectiveWrap => wrapMode != WrapMode.Default ? wrapMode : m_Animation.wrapMode;
@@ -87,12 +77,6 @@ namespace UnityEngine
             }
         }
 
-        public float weight
-        {
-            get { return enabled ? 1f : 0f; }
-            set { }
-        }
-
         public float speed
         {
             get { return m_Speed; }
@@ -125,7 +109,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         // Clips in the order they were added, under their state names.
         List<AnimationClip> m_Clips = new List<AnimationClip>();
@@ -135,7 +119,6 @@ namespace UnityEngine
         static readonly ConditionalWeakTable<Animation, List<AnimationState>> s_States = new ConditionalWeakTable<Animation, List<AnimationState>>();
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
         List<AnimationState> States
@@ -165,34 +148,27 @@ namespace UnityEngine
             }
         }
 
-        public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
-
-        public int GetClipCount() => m_Clips.Count;
-
         public AnimationClip GetClip(string name)
         {
             AnimationState s = this[name];
             return s == null ? null : s.clip;
         }
 
+        // A clip added under a name already there takes its place.
         public void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null) return;
-            RemoveClip(newName);
             List<AnimationState> states = States;
+            int i = m_Names.IndexOf(newName);
+            if (i >= 0)
+            {
+                m_Clips.RemoveAt(i);
+                m_Names.RemoveAt(i);
+                states.RemoveAll(s => s.name == newName);
+            }
             m_Clips.Add(clip);
             m_Names.Add(newName);
             states.Add(new AnimationState(this, clip, newName));
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            List<AnimationState> states = States;
-            int i = m_Names.IndexOf(clipName);
-            if (i < 0) return;
-            m_Clips.RemoveAt(i);
-            m_Names.RemoveAt(i);
-            states.RemoveAll(s => s.name == clipName);
         }
 
         public bool isPlaying
@@ -215,8 +191,6 @@ namespace UnityEngine
 
         public bool Play() => clip != null && Play(clip.name);
 
-        public bool Play(PlayMode mode) => Play();
-
         // Stops the others at once; the clip goes on if it was already playing, else starts from the beginning.
         public bool Play(string animation)
         {
@@ -238,17 +212,11 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Play(string animation, PlayMode mode) => Play(animation);
-
         // No blending here: a cross-fade switches at once.
         public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
 
         // Plays the clip beside the others.
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-        public void Blend(string animation, float targetWeight, float fadeLength)
+        public void Blend(string animation)
         {
             AnimationState s = this[animation];
             if (s == null || s.enabled) return;
@@ -265,26 +233,5 @@ namespace UnityEngine
                 s.time = 0f;
             }
         }
-
-        public void Stop(string name)
-        {
-            AnimationState s = this[name];
-            if (s == null) return;
-            s.enabled = false;
-            s.time = 0f;
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState s in States) s.time = 0f;
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null) s.time = 0f;
-        }
-
-        public void Sample() { }
     }
 }

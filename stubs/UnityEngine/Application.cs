@@ -148,8 +148,6 @@ namespace UnityEngine
 
         public static int GetQualityLevel() => s_Level;
 
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
             s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);

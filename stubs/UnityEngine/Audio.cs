@@ -4,14 +4,14 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
-        public int frequency { get; private set; } = 44100;
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+        int m_Samples;
+        int m_Frequency;
+
+        public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
     }
 
@@ -21,18 +21,13 @@ namespace UnityEngine
         float m_StartedAt;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
 
         public bool isPlaying
         {
             get
             {
-                if (!m_Playing) return false;
-                if (!loop && clip != null && Time.unscaledTime - m_StartedAt >= clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f))
+                if (m_Playing && !loop && (clip == null || Time.unscaledTime - m_StartedAt >= clip.length))
                     m_Playing = false;
                 return m_Playing;
             }
@@ -40,21 +35,17 @@ namespace UnityEngine
 
         public void Play()
         {
-            if (clip == null) return;
-            m_Playing = true;
+            m_Playing = clip != null;
             m_StartedAt = Time.unscaledTime;
         }
 
         public void Stop() { m_Playing = false; }
 
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public static class AudioListener
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 }

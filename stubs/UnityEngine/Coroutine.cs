@@ -1,4 +1,4 @@
-// Engine stand-in: coroutines and what they yield (YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame).
+// Engine stand-in: coroutines and what they yield (YieldInstruction, Coroutine, WaitForSeconds).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,65 +19,19 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float seconds;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            seconds = time;
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator Root;
-        internal readonly string MethodName;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
-        // What the coroutine waits for: the frame, the time, the end of a frame, another coroutine.
+        // What the coroutine waits for: the next frame, a time, or another coroutine.
         int resumeFrame;
         float resumeTime = float.NegativeInfinity;
-        bool realtime;
-        internal bool atEndOfFrame;
         Coroutine waitFor;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Root = routine;
-            MethodName = methodName;
             stack.Push(routine);
         }
 
@@ -85,20 +39,17 @@ namespace UnityEngine
         {
             get
             {
-                if (done || atEndOfFrame) return false;
+                if (done) return false;
                 if (waitFor != null && !waitFor.done) return false;
-                if (Time.frameCount < resumeFrame) return false;
-                return (realtime ? Time.unscaledTime : Time.time) >= resumeTime;
+                return Time.frameCount >= resumeFrame && Time.time >= resumeTime;
             }
         }
 
-        // Runs the routine up to its next yield.
+        // Runs the routine up to its next yield; a yielded IEnumerator runs nested in it.
         internal void Step()
         {
-            atEndOfFrame = false;
             waitFor = null;
             resumeTime = float.NegativeInfinity;
-            realtime = false;
             while (!done)
             {
                 IEnumerator top = stack.Peek();
@@ -135,15 +86,6 @@ namespace UnityEngine
                 else if (current is WaitForSeconds)
                 {
                     resumeTime = Time.time + ((WaitForSeconds)current).seconds;
-                }
-                else if (current is WaitForSecondsRealtime)
-                {
-                    resumeTime = Time.unscaledTime + ((WaitForSecondsRealtime)current).seconds;
-                    realtime = true;
-                }
-                else if (current is WaitForEndOfFrame)
-                {
-                    atEndOfFrame = true;
                 }
                 return;
             }

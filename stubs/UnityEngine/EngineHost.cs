@@ -8,7 +8,7 @@
 // makes a live, active copy.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -28,13 +28,12 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float due;
-            public float repeat;
-            public bool cancelled;
+            public bool done;
         }
 
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> destroys = new List<Object>();
 
         static List<string> screen = new List<string>();
         static List<string> pass;
@@ -91,6 +90,7 @@ namespace UnityEngine
             Input.HoldKey(key, seconds);
         }
 
+        // What the last OnGUI pass showed, front-most script first.
         public static List<string> Screen()
         {
             return new List<string>(screen);
@@ -114,10 +114,9 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Behaviours("LateUpdate"))
                 if (Running(mb)) mb.Call("LateUpdate");
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             Physics.Step();
             RunGUI();
-            RunCoroutines(true);
             RunDestroys();
             if (pendingScene != null) LoadPendingScene();
         }
@@ -165,10 +164,7 @@ namespace UnityEngine
             pass = new List<string>();
             // Front-most first (lowest GUI.depth of the script's last pass), so a click goes to the top
             // button with that label, as Unity's input goes to the top GUI; ties in the order the objects were made.
-            List<MonoBehaviour> list = Behaviours("OnGUI");
-            var ordered = new List<MonoBehaviour>(list);
-            ordered.Sort((a, b) => a.guiDepth != b.guiDepth ? a.guiDepth.CompareTo(b.guiDepth) : IndexOfRef(list, a).CompareTo(IndexOfRef(list, b)));
-            foreach (MonoBehaviour mb in ordered)
+            foreach (MonoBehaviour mb in Behaviours("OnGUI").OrderBy(b => b.guiDepth))
             {
                 if (!Running(mb)) continue;
                 GUI.BeginPass();
@@ -199,38 +195,23 @@ namespace UnityEngine
 
         // Invoke
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour target, string method, float delay)
         {
-            invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + delay, repeat = repeat });
+            invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + delay });
         }
 
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            foreach (InvokeEntry e in invokes)
-                if (ReferenceEquals(e.target, target) && (method == null || e.method == method)) e.cancelled = true;
-            invokes.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            foreach (InvokeEntry e in invokes)
-                if (!e.cancelled && ReferenceEquals(e.target, target) && (method == null || e.method == method)) return true;
-            return false;
-        }
-
+        // Due invokes (scaled time) call their method by name, unless the script was destroyed.
         static void RunInvokes()
         {
             foreach (InvokeEntry e in invokes.ToArray())
             {
-                if (e.cancelled) continue;
-                if (e.target.destroyed) { e.cancelled = true; continue; }
+                if (e.target.destroyed) { e.done = true; continue; }
                 if (Time.time < e.due) continue;
-                if (e.repeat > 0f) e.due += e.repeat;
-                else e.cancelled = true;
+                e.done = true;
                 if (!e.target.Call(e.method))
                     Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
             }
-            invokes.RemoveAll(e => e.cancelled);
+            invokes.RemoveAll(e => e.done);
         }
 
         // Coroutines
@@ -240,19 +221,20 @@ namespace UnityEngine
             coroutines.Add(co);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which = null)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
-                if (ReferenceEquals(co.owner, owner) && (which == null || which(co))) co.done = true;
+                if (ReferenceEquals(co.owner, owner)) co.done = true;
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        // A coroutine ends with its script or when its object goes inactive, as in Unity.
+        static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.done) continue;
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
-                if (endOfFrame ? co.atEndOfFrame : co.Ready) co.Step();
+                if (co.Ready) co.Step();
             }
             coroutines.RemoveAll(co => co.done);
         }
@@ -291,20 +273,15 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            destroys.Add(obj);
         }
 
         static void RunDestroys()
         {
-            var due = new List<Object>();
-            destroys.RemoveAll(d =>
-            {
-                if (d.Value > Time.time) return false;
-                due.Add(d.Key);
-                return true;
-            });
+            Object[] due = destroys.ToArray();
+            destroys.Clear();
             foreach (Object obj in due)
                 if (obj) DestroyNow(obj);
         }
@@ -404,18 +381,6 @@ namespace UnityEngine
             return -1;
         }
 
-        internal static string SceneName(int buildIndex)
-        {
-            foreach (string s in sceneNames)
-                if (BuildIndex(s) == buildIndex) return s;
-            return null;
-        }
-
-        internal static int SceneCount
-        {
-            get { return sceneNames.Count; }
-        }
-
         internal static void RequestScene(string name)
         {
             if (name == null || !scenes.ContainsKey(name))
@@ -436,7 +401,6 @@ namespace UnityEngine
                     DestroyNow(go);
             }
             activeScene = name;
-            Time.levelLoadTime = Time.time;
             try
             {
                 scenes[name]();
@@ -484,7 +448,7 @@ namespace UnityEngine
             pendingClick = null;
             Time.Reset();
             Input.Reset();
-            GUI.ResetState();
+            GUI.Reset();
             Resources.Reset();
             PlayerPrefs.Reload();
         }

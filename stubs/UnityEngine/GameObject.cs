@@ -20,22 +20,12 @@ namespace UnityEngine
         Transform _transform;
         string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
             _transform = new Transform();
             Attach(_transform);
             EngineHost.AddObject(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
         }
 
         // A copy for Instantiate: it gets its components quietly, then Bring() sends the messages.
@@ -50,8 +40,6 @@ namespace UnityEngine
 
         public Transform transform { get { return _transform; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public string tag
         {
             get { return _tag; }
@@ -64,8 +52,6 @@ namespace UnityEngine
         }
 
         public int layer { get; set; }
-
-        public bool isStatic { get; set; }
 
         public bool activeSelf { get { return activeSelfField; } }
 
@@ -169,11 +155,8 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && !t.IsAbstract && GetComponent(t) == null)
-                        AddComponent(t);
-                }
+                if (!req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null)
+                    AddComponent(req.m_Type0);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
@@ -195,13 +178,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (!c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -210,135 +186,47 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in components)
-                if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
+        // This object's, else the first in its active children, depth first.
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
+            return (T)(object)GetComponentInChildren(typeof(T));
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
+        Component GetComponentInChildren(Type type)
         {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy && InPlay) return null;
+            if (!activeInHierarchy && InPlay) return null;
             Component c = GetComponent(type);
             if (c != null) return c;
             foreach (Transform child in _transform.children)
             {
-                c = child.gameObject.GetComponentInChildren(type, includeInactive);
+                c = child.gameObject.GetComponentInChildren(type);
                 if (c != null) return c;
             }
             return null;
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            foreach (Component c in GetComponentsInChildren(typeof(T), includeInactive))
-                list.Add((T)(object)c);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(type, includeInactive, list);
-            return list.ToArray();
-        }
-
-        void CollectInChildren(Type type, bool includeInactive, List<Component> list)
-        {
-            if (!includeInactive && !activeInHierarchy && InPlay) return;
-            list.AddRange(GetComponents(type));
-            foreach (Transform child in _transform.children)
-                child.gameObject.CollectInChildren(type, includeInactive, list);
         }
 
         public T GetComponentInParent<T>()
         {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
             for (Transform t = _transform; t != null; t = t.parent)
             {
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
+                Component c = t.gameObject.GetComponent(typeof(T));
+                if (c != null) return (T)(object)c;
             }
-            return null;
+            return default(T);
         }
 
         // Messages
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
 
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             SendMessage(methodName, null, options);
         }
 
+        // To every script on this object that has the method (taking no argument, or one that accepts the value).
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        bool Broadcast(string methodName, object value)
-        {
-            bool received = Deliver(methodName, value);
-            foreach (Transform child in _transform.children.ToArray())
-                received |= child.gameObject.Broadcast(methodName, value);
-            return received;
         }
 
         bool Deliver(string methodName, object value)
@@ -354,45 +242,12 @@ namespace UnityEngine
             return received;
         }
 
-        // Finding
-
+        // The first active object of that name.
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split('/');
-                foreach (GameObject go in EngineHost.Objects())
-                {
-                    if (go.transform.parent != null || go.name != parts[0] || !go.activeInHierarchy) continue;
-                    Transform t = go.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                    if (parts.Length == 1) return go;
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
             foreach (GameObject go in EngineHost.Objects())
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in EngineHost.Objects())
-                if (go.CompareTag(tag) && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in EngineHost.Objects())
-                if (go.CompareTag(tag) && go.activeInHierarchy) list.Add(go);
-            return list.ToArray();
         }
     }
 }

@@ -6,11 +6,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
         Alpha0 = 48,
         Alpha1 = 49,
         Alpha2 = 50,
@@ -20,20 +16,7 @@ namespace UnityEngine
         Alpha6 = 54,
         Alpha7 = 55,
         Alpha8 = 56,
-        Alpha9 = 57,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
-        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-        Delete = 127,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        LeftShift = 304,
-        LeftControl = 306,
-        Menu = 319,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        Alpha9 = 57
     }
 
     public enum TouchPhase
@@ -41,18 +24,12 @@ namespace UnityEngine
         Began = 0,
         Moved = 1,
         Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -69,31 +46,22 @@ namespace UnityEngine
         static bool mouseHeld;
         static bool mouseDown;
         static bool mouseUp;
-        static Vector3 lastPosition;
         static Touch[] touchList = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
 
-        public static bool GetKey(KeyCode key) { return held.ContainsKey(key) || (key == KeyCode.Mouse0 && mouseHeld); }
-        public static bool GetKeyDown(KeyCode key) { return down.Contains(key) || (key == KeyCode.Mouse0 && mouseDown); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key) || (key == KeyCode.Mouse0 && mouseUp); }
+        public static bool GetKey(KeyCode key) { return held.ContainsKey(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
         public static bool anyKey { get { return held.Count > 0 || mouseHeld; } }
-        public static bool anyKeyDown { get { return down.Count > 0 || mouseDown; } }
 
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
-
-        public static Touch GetTouch(int index)
-        {
-            return touchList[index];
-        }
 
         // EngineHost's side: what the coming frames get.
 
@@ -136,7 +104,6 @@ namespace UnityEngine
 
             mouseDown = false;
             mouseUp = false;
-            lastPosition = mousePosition;
             TouchPhase phase = TouchPhase.Stationary;
             if (pointerDownPending)
             {
@@ -160,15 +127,7 @@ namespace UnityEngine
 
             if (mouseHeld || mouseUp)
             {
-                var t = new Touch();
-                t.fingerId = 0;
-                t.position = new Vector2(mousePosition.x, mousePosition.y);
-                t.rawPosition = t.position;
-                t.deltaPosition = phase == TouchPhase.Began ? Vector2.zero : new Vector2(mousePosition.x - lastPosition.x, mousePosition.y - lastPosition.y);
-                t.deltaTime = Time.unscaledDeltaTime;
-                t.tapCount = 1;
-                t.phase = phase;
-                touchList = new[] { t };
+                touchList = new[] { new Touch { position = new Vector2(mousePosition.x, mousePosition.y), phase = phase } };
             }
             else
             {
@@ -185,7 +144,6 @@ namespace UnityEngine
             pointerDownPending = pointerUpPending = false;
             mouseHeld = mouseDown = mouseUp = false;
             mousePosition = Vector3.zero;
-            lastPosition = Vector3.zero;
             touchList = new Touch[0];
         }
     }

@@ -34,9 +34,9 @@ namespace UnityEngine
             }
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static T FromJson<T>(string json) => (T)Read(json, typeof(T));
 
-        public static object FromJson(string json, Type type)
+        static object Read(string json, Type type)
         {
             if (string.IsNullOrWhiteSpace(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (typeof(Object).IsAssignableFrom(type))
@@ -47,16 +47,6 @@ namespace UnityEngine
                 ReadObject(doc.RootElement, obj, type);
             }
             return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrWhiteSpace(json)) return;
-            using (JsonDocument doc = Parse(json))
-            {
-                ReadObject(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType());
-            }
         }
 
         // With the parameterless constructor when there is one, else without any, as Unity does.
@@ -94,7 +84,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!IsSerializableType(f.FieldType, true)) continue;
                     fields.Add(f);
@@ -114,8 +104,8 @@ namespace UnityEngine
             if (t.IsArray || t.IsAbstract || t.IsInterface || t.IsGenericTypeDefinition) return false;
             if (typeof(Object).IsAssignableFrom(t)) return false;
             if (t.IsValueType && t.Assembly == typeof(Object).Assembly) return true;
-            if (t.IsGenericType && t.GetGenericTypeDefinition() != typeof(List<>)) return t.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(t);
-            return t.IsSerializable && t.Assembly != typeof(object).Assembly;
+            if (t.Assembly == typeof(object).Assembly || typeof(IEnumerable).IsAssignableFrom(t)) return false;
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         // The element type of a one-dimensional array or a List<T>, else null.

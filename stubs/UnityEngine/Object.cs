@@ -65,55 +65,22 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Clone(original, null, null, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent, null, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Clone(original, parent, null, null, instantiateInWorldSpace);
+            return Clone(original, null, null);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Clone(original, null, position, rotation, true);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Clone(original, parent, position, rotation, true);
+            return Clone(original, position, rotation);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, null, null, false);
+            return (T)Clone(original, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, null, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, null, null, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, position, rotation, true);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, position, rotation, true);
-        }
-
-        static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldStays)
+        // A GameObject (or a component's GameObject) is copied with its components and children; the copy
+        // is a root in the scene and gets Awake/OnEnable as it comes in.
+        static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -132,28 +99,11 @@ namespace UnityEngine
                     CopyFields(src, (Component)pair.Value, map);
             }
             copy.name = source.name + "(Clone)";
-
-            Transform t = copy.transform;
-            if (parent != null)
+            if (position.HasValue)
             {
-                if (position.HasValue)
-                {
-                    t.SetParent(parent, false);
-                    t.position = position.Value;
-                    t.rotation = rotation.Value;
-                }
-                else
-                {
-                    t.SetParent(parent, worldStays);
-                }
+                copy.transform.localPosition = position.Value;
+                copy.transform.localRotation = rotation.Value;
             }
-            else if (position.HasValue)
-            {
-                t.localPosition = position.Value;
-                t.localRotation = rotation.Value;
-            }
-
-            // The copy came to life now: Awake/OnEnable as if it had just been added.
             copy.Bring();
             return original is Component ? map[original] as Object : copy;
         }
@@ -260,40 +210,18 @@ namespace UnityEngine
             return value;
         }
 
-        // Destroy
+        // Destroy: at the end of the frame.
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
             if (IsNull(obj)) return;
-            EngineHost.ScheduleDestroy(obj, t);
+            EngineHost.ScheduleDestroy(obj);
         }
 
         [Obsolete("use Object.Destroy instead.")]
         public static void DestroyObject(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        [Obsolete("use Object.Destroy instead.")]
-        public static void DestroyObject(Object obj, float t)
-        {
-            Destroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            EngineHost.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
+            Destroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -308,13 +236,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in EngineHost.FindAll(type))
-                return o;
+            foreach (Object o in EngineHost.FindAll(typeof(T)))
+                return (T)o;
             return null;
         }
 

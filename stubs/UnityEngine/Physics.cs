@@ -1,4 +1,4 @@
-// Engine stand-in: Unity's physics, kept plain: box, sphere and capsule colliders as world boxes, raycasts,
+// Engine stand-in: Unity's physics, kept plain: box and sphere colliders as world boxes, raycasts,
 // a character controller that moves without being blocked, and trigger enter/exit. Nothing is simulated.
 using System;
 using System.Collections.Generic;
@@ -24,8 +24,6 @@ namespace UnityEngine
         public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
 
         public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
-
-        public override string ToString() => string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction);
     }
 
     public struct RaycastHit
@@ -34,26 +32,17 @@ namespace UnityEngine
 
         public Collider collider => m_Collider;
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Transform transform => m_Collider == null ? null : m_Collider.transform;
-        public Rigidbody rigidbody => m_Collider == null ? null : m_Collider.attachedRigidbody;
     }
 
     public struct LayerMask
     {
-        // Unity's built-in layers; other names get a user layer (8 and up) the first time they are asked for.
+        // Unity's built-in layers; another name gets a user layer (8 and up) the first time it is asked for.
         static readonly List<string> s_Names = new List<string>
         {
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
         };
-
-        int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName)
         {
@@ -63,19 +52,6 @@ namespace UnityEngine
             if (s_Names.Count >= 32) return -1;
             s_Names.Add(layerName);
             return s_Names.Count - 1;
-        }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Count ? s_Names[layer] : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 
@@ -122,17 +98,6 @@ namespace UnityEngine
         }
 
         internal bool Live => this && enabled && gameObject.activeInHierarchy;
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default(RaycastHit);
-            float distance;
-            if (!Live || !IntersectRay(ray, out distance) || distance > maxDistance) return false;
-            hitInfo = Physics.MakeHit(this, ray, distance);
-            return true;
-        }
-
-        public Vector3 ClosestPoint(Vector3 position) => WorldBounds().ClosestPoint(position);
     }
 
     public class BoxCollider : Collider
@@ -151,7 +116,7 @@ namespace UnityEngine
         float WorldRadius()
         {
             Vector3 s = transform.lossyScale;
-            return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+            return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
         }
 
         internal override Bounds WorldBounds() => new Bounds(transform.TransformPoint(center), Vector3.one * (WorldRadius() * 2f));
@@ -172,26 +137,9 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; } = Vector3.zero;
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-
-        internal override Bounds LocalBounds()
-        {
-            Vector3 size = Vector3.one * (radius * 2f);
-            size[direction] = Mathf.Max(height, radius * 2f);
-            return new Bounds(center, size);
-        }
-    }
-
     public class Rigidbody : Component
     {
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public Vector3 velocity { get; set; }
@@ -228,31 +176,19 @@ namespace UnityEngine
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
     }
 
+    // Nothing is simulated, so no collision is ever reported.
     public class Collision
     {
-        internal Collider m_Collider;
-
-        public Collider collider => m_Collider;
-        public GameObject gameObject => m_Collider == null ? null : m_Collider.gameObject;
-        public Transform transform => m_Collider == null ? null : m_Collider.transform;
-        public Rigidbody rigidbody => m_Collider == null ? null : m_Collider.attachedRigidbody;
-        public Vector3 relativeVelocity { get; internal set; }
+        public Collider collider { get; }
     }
 
     public class ControllerColliderHit
     {
-        internal CharacterController m_Controller;
         internal Collider m_Collider;
 
-        public CharacterController controller => m_Controller;
         public Collider collider => m_Collider;
-        public Rigidbody rigidbody => m_Collider == null ? null : m_Collider.attachedRigidbody;
         public GameObject gameObject => m_Collider == null ? null : m_Collider.gameObject;
-        public Transform transform => m_Collider == null ? null : m_Collider.transform;
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Vector3 moveDirection { get; internal set; }
-        public float moveLength { get; internal set; }
     }
 
     [Flags]
@@ -271,12 +207,7 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; } = Vector3.zero;
-        public float slopeLimit { get; set; } = 45f;
-        public float stepOffset { get; set; } = 0.3f;
-        public float skinWidth { get; set; } = 0.08f;
         public bool isGrounded => true;
-        public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         internal override Bounds LocalBounds() =>
             new Bounds(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f));
@@ -286,16 +217,13 @@ namespace UnityEngine
         {
             Vector3 planar = new Vector3(speed.x, 0f, speed.z);
             Move(planar * Time.deltaTime);
-            velocity = planar;
             return isGrounded;
         }
 
         public CollisionFlags Move(Vector3 motion)
         {
             transform.position += motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-            collisionFlags = CollisionFlags.Below;
-            if (!Live) return collisionFlags;
+            if (!Live) return CollisionFlags.Below;
 
             Bounds mine = WorldBounds();
             foreach (Collider other in Physics.LiveColliders())
@@ -304,18 +232,13 @@ namespace UnityEngine
                 if (other.transform.IsChildOf(transform)) continue;
                 var hit = new ControllerColliderHit
                 {
-                    m_Controller = this,
                     m_Collider = other,
-                    point = other.ClosestPoint(mine.center),
-                    moveDirection = motion.normalized,
-                    moveLength = motion.magnitude,
+                    point = other.WorldBounds().ClosestPoint(mine.center),
                 };
-                Vector3 n = mine.center - hit.point;
-                hit.normal = n.sqrMagnitude > 0f ? n.normalized : Vector3.up;
                 gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
                 if (!Live) break;
             }
-            return collisionFlags;
+            return CollisionFlags.Below;
         }
     }
 
@@ -323,9 +246,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
-
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         // Enabled colliders on active objects.
         internal static List<Collider> LiveColliders()
@@ -340,37 +260,11 @@ namespace UnityEngine
 
         internal static RaycastHit MakeHit(Collider c, Ray ray, float distance)
         {
-            Vector3 point = ray.GetPoint(distance);
-            Bounds b = c.WorldBounds();
-            Vector3 d = point - b.center;
-            Vector3 rel = new Vector3(
-                b.extents.x > 0f ? d.x / b.extents.x : 0f,
-                b.extents.y > 0f ? d.y / b.extents.y : 0f,
-                b.extents.z > 0f ? d.z / b.extents.z : 0f);
-            Vector3 normal;
-            if (c is SphereCollider) normal = d.normalized;
-            else if (Mathf.Abs(rel.x) >= Mathf.Abs(rel.y) && Mathf.Abs(rel.x) >= Mathf.Abs(rel.z)) normal = new Vector3(Mathf.Sign(rel.x), 0f, 0f);
-            else if (Mathf.Abs(rel.y) >= Mathf.Abs(rel.z)) normal = new Vector3(0f, Mathf.Sign(rel.y), 0f);
-            else normal = new Vector3(0f, 0f, Mathf.Sign(rel.z));
-            return new RaycastHit { m_Collider = c, point = point, distance = distance, normal = normal };
+            return new RaycastHit { m_Collider = c, point = ray.GetPoint(distance), distance = distance };
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction) =>
-            Raycast(new Ray(origin, direction), out _, Mathf.Infinity, DefaultRaycastLayers);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) =>
-            Raycast(new Ray(origin, direction), out _, maxDistance, DefaultRaycastLayers);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>
             Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) =>
-            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
-            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-
-        public static bool Raycast(Ray ray) => Raycast(ray, out _, Mathf.Infinity, DefaultRaycastLayers);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
 
@@ -399,29 +293,17 @@ namespace UnityEngine
             return true;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            var hits = new List<RaycastHit>();
-            foreach (Collider c in LiveColliders())
-            {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                float distance;
-                if (c.IntersectRay(ray, out distance) && distance <= maxDistance) hits.Add(MakeHit(c, ray, distance));
-            }
-            return hits.ToArray();
-        }
-
         // Trigger pairs that overlapped at the last step.
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
-        // Like Unity, a pair gives trigger messages only when one of the two is a trigger and one has a
-        // Rigidbody (or is a CharacterController), and colliders of one Rigidbody never trigger each other.
+        // A pair gives trigger messages when one of the two is a trigger; colliders of one object or of one
+        // Rigidbody never trigger each other.
         static bool CanTrigger(Collider a, Collider b)
         {
             if (!a.isTrigger && !b.isTrigger) return false;
-            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-            if (ra != null && ra == rb) return false;
-            return ra != null || rb != null || a is CharacterController || b is CharacterController;
+            if (a.gameObject == b.gameObject) return false;
+            Rigidbody ra = a.attachedRigidbody;
+            return ra == null || ra != b.attachedRigidbody;
         }
 
         // Called by the frame loop each frame: OnTriggerEnter/OnTriggerExit(Collider) to both sides of each

@@ -9,15 +9,6 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(byte[] bytes)
         {
             _bytes = bytes;
@@ -32,8 +23,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return _bytes; } }
-
         public override string ToString()
         {
             return text;
@@ -42,10 +31,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public static class Resources
@@ -62,7 +47,7 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        static Object Load(string path, Type systemTypeInstance)
         {
             GameObject prefab = EngineHost.Prefab(path);
             if (prefab != null)

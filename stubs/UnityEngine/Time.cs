@@ -3,19 +3,14 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float step = EngineHost.FrameStep;
         static float _timeScale = 1f;
 
-        public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        internal static float levelLoadTime;
 
         public static float timeScale
         {
@@ -26,9 +21,9 @@ namespace UnityEngine
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            deltaTime = step * _timeScale;
-            unscaledTime += step;
+            unscaledDeltaTime = EngineHost.FrameStep;
+            deltaTime = EngineHost.FrameStep * _timeScale;
+            unscaledTime += unscaledDeltaTime;
             time += deltaTime;
         }
 
@@ -39,7 +34,6 @@ namespace UnityEngine
             unscaledDeltaTime = 0f;
             time = 0f;
             unscaledTime = 0f;
-            levelLoadTime = 0f;
             _timeScale = 1f;
             fixedDeltaTime = 0.02f;
         }

@@ -5,16 +5,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-
-        // Anchors are taken as meeting at the parent's pivot, so the anchored position is the local one.
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -46,8 +36,6 @@ namespace UnityEngine.UI
     {
         float m_FillAmount = 1f;
 
-        public Sprite sprite { get; set; }
-
         public float fillAmount
         {
             get { return m_FillAmount; }
@@ -64,17 +52,10 @@ namespace UnityEngine.UI
             get { return m_Text; }
             set { m_Text = value ?? ""; }
         }
-
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
     }
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; } = true;
-
         // There is no event system here to hand the focus to.
         public virtual void Select() { }
     }
