@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Reflection;
+using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -8,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// The start: registers the scenes and prefabs (Scenes), loads GameLoader and plays the game from
 /// typed commands, one a line, printing the new log lines and the screen after each.
 /// </summary>
-static class Program
+public static class Program
 {
 	static void Main()
 	{
@@ -43,7 +44,7 @@ static class Program
 		EngineHost.Quit();
 	}
 
-	static void Run(string line)
+	public static void Run(string line)
 	{
 		string[] words = line.Split(' ', 2);
 		string rest = words.Length > 1 ? words[1].Trim() : "";
@@ -136,14 +137,25 @@ static class Program
 
 	static void PrintScreen()
 	{
-		Console.WriteLine("-- scene: " + SceneManager.GetActiveScene().name);
+		Console.Write(ScreenText());
+	}
+
+	/// <summary>
+	/// The screen as the start prints it: the active scene, the labels and buttons of the last OnGUI
+	/// pass, and the texts of the active TextMesh and UI Text objects.
+	/// </summary>
+	public static string ScreenText()
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.AppendLine("-- scene: " + SceneManager.GetActiveScene().name);
 		foreach (string s in EngineHost.Screen())
-			Console.WriteLine("   " + s.Replace("\n", "\n     "));
+			sb.AppendLine("   " + s.Replace("\n", "\n     "));
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
-				Console.WriteLine("   text " + t.name + ": " + t.text.Replace("\n", "\n     "));
+				sb.AppendLine("   text " + t.name + ": " + t.text.Replace("\n", "\n     "));
 		foreach (UnityEngine.UI.Text t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
 			if (t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text))
-				Console.WriteLine("   text " + t.name + ": " + t.text.Replace("\n", "\n     "));
+				sb.AppendLine("   text " + t.name + ": " + t.text.Replace("\n", "\n     "));
+		return sb.ToString();
 	}
 }

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// its objects and setting the inspector fields the scripts read, and the prefabs the code loads
 /// from Resources. Nothing is drawn, so there is no art: only the objects, colliders and texts.
 /// </summary>
-static class Scenes
+public static class Scenes
 {
 	static readonly string[] arenas = {
 		"Arena", "Arena-Forest", "Arena-Hill", "Arena-SmallVillage", "Arena-Cliffside", "Arena-Campsite",
