@@ -40,6 +40,8 @@ public static class Program
 				Console.WriteLine("[start] " + e.Message);
 			}
 			PrintScreen();
+			if (Application.quitRequested)
+				break;
 		}
 		EngineHost.Quit();
 	}

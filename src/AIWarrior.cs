@@ -71,8 +71,12 @@ public class AIWarrior : MonoBehaviour {
 			}
 		}
 
+		// The pause between decisions runs only while standing, so swings do not follow back to back.
+		if (warrior.state != Warrior.State.Idle) {
+			return;
+		}
 		nextDecision -= deltaTime;
-		if (nextDecision > 0 || warrior.state != Warrior.State.Idle) {
+		if (nextDecision > 0) {
 			return;
 		}
 		nextDecision = Random.Range (0.4f, 1.2f) / (1 + Level * 0.05f);

@@ -600,6 +600,7 @@ public class AdventureManager : MonoBehaviour {
             enabled = true;
             levelUpScreen.Init();
             AdventureState = State.Levelup;
+            SaveState(PlayerData.State.Levelup);
         } else if (!visitedSauna && LastChoice != null && LastChoice.memory == "SAUNA")
         {
             OpenHealing();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A panel with a fighter's name, level, clan, religion, hearts and perks, on the left or the
 /// right of the screen. Perks that do not work against the other fighter are marked.
-/// Shown in the arena intro and while the game is paused.
+/// Shown in the arena intro and while the game is paused; while paused, the left one offers to resume.
 /// </summary>
 public class CharacterStatDisplay {
 	public enum Orientation {
@@ -97,6 +97,12 @@ public class CharacterStatDisplay {
 		}
 		for (int i = 0; i < lines.Count; i++) {
 			GUI.Label (new Rect (x + width * 0.05f, y + lineHeight * (i + 0.5f), width * 0.9f, lineHeight), lines[i]);
+		}
+		// The pause button only pauses: the player's panel is the way back.
+		if (Game.IsPaused && orientation == Orientation.Left) {
+			if (GUI.Button (new Rect (x + width * 0.05f, y + lineHeight * (lines.Count + 1.5f), width * 0.9f, lineHeight * 1.5f), "Resume")) {
+				Game.IsPaused = false;
+			}
 		}
 	}
 }

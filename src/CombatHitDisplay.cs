@@ -40,7 +40,13 @@ public class CombatHitDisplay : MonoBehaviour {
 			message = GetTypeName (winnerType) + " beats " + GetTypeName (loserType) + "!";
 			break;
 		default:
-			message = (winner == Winner.Player ? "You hit!" : "You are hit!");
+			// Show comes after the blow is taken: a guard still up held it.
+			Warrior receiver = Combat.Instance == null ? null : (winner == Winner.Player ? Combat.Instance.warriorTwo : Combat.Instance.warriorOne);
+			if (receiver && receiver.IsGuardUp) {
+				message = (winner == Winner.Player ? "Opponent blocks!" : "You block!");
+			} else {
+				message = (winner == Winner.Player ? "You hit!" : "You are hit!");
+			}
 			break;
 		}
 

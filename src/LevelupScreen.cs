@@ -19,9 +19,11 @@ public class LevelupScreen
     };
 
     List<Perk> offers = new List<Perk>();
+    bool isInitialized;
 
     public void Init()
     {
+        isInitialized = true;
         CharacterData character = Player.GetCharacterData();
         List<Perk> candidates = new List<Perk>();
         for (int i = 0; i < levelUpPerks.Length; i++)
@@ -41,8 +43,16 @@ public class LevelupScreen
         }
     }
 
+    /// <summary>
+    /// A screen made anew after Init (AdventureManager.Start when resuming a save) picks its
+    /// offers on the first draw.
+    /// </summary>
     public void Draw()
     {
+        if (!isInitialized)
+        {
+            Init();
+        }
         AdventureManager.Instance.DrawBackground();
         CharacterData character = Player.GetCharacterData();
 

@@ -103,7 +103,7 @@ public class PlayerController : MonoBehaviour {
         }
     }
 
-    void Disable()
+    void OnDisable()
     {
         if (hasRegistered)
         {

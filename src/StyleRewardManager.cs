@@ -98,7 +98,9 @@ public class StyleRewardManager : MonoBehaviour {
 	}
 
 	private void OnGUI () {
-		if (!showing || !ScreenManager.RenderOnGUI) {
+		Combat combat = GetComponent<Combat> ();
+		// Combat switches itself off when the player continues; the rewards go with it.
+		if (!showing || !ScreenManager.RenderOnGUI || !combat || !combat.enabled) {
 			return;
 		}
 		float lineHeight = Screen.height * 0.05f;
@@ -107,8 +109,7 @@ public class StyleRewardManager : MonoBehaviour {
 			GUI.Label (rect, rewards[i].name + " +" + rewards[i].glory);
 			rect.y += lineHeight;
 		}
-		Combat combat = GetComponent<Combat> ();
-		if (combat && combat.stats != null) {
+		if (combat.stats != null) {
 			GUI.Label (rect, "Glory +" + combat.stats.totalGlory);
 			rect.y += lineHeight;
 		}

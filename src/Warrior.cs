@@ -56,7 +56,7 @@ public class Warrior : MonoBehaviour, IWarrior {
 
 	// Wear of a blow, as a share of the blow's strength.
 	public const float defenseWearFactor = 0.15f;
-	public const float shieldWearFactor = 0.15f;
+	public const float shieldWearFactor = 0.05f;
 	public const float bashShieldWearFactor = 2f;
 
 	public const float runSpeed = 6f;

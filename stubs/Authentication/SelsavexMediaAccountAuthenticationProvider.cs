@@ -49,15 +49,13 @@ namespace SelsavexMedia.Authentication
 
 		/// <summary>
 		/// Signs in with an account made by CreateAccount. onSuccess gets the session's access token,
-		/// onError the reason it was refused.
+		/// onError the reason it was refused. A login sent without a connection is lost: no answer
+		/// comes, and the caller's own time-out ends the wait.
 		/// </summary>
 		public void Login(string email, string password, Action<string> onSuccess, Action<string> onError)
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable)
-			{
-				onError("Could not reach the sign-in service.");
 				return;
-			}
 
 			AccountFile file = Read();
 			Account account = Find(file, email);

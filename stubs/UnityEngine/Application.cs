@@ -53,9 +53,12 @@ namespace UnityEngine
             Console.WriteLine("[open url] " + url);
         }
 
+        // Set by Quit: the host ends the app after the current command (OnApplicationQuit, then exit).
+        public static bool quitRequested { get; private set; }
+
         public static void Quit()
         {
-            EngineHost.Quit();
+            quitRequested = true;
         }
     }
 

@@ -451,6 +451,7 @@ namespace UnityEngine
             GUI.Reset();
             Resources.Reset();
             PlayerPrefs.Reload();
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
     }
 }

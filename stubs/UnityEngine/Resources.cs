@@ -1,4 +1,4 @@
-// Engine stand-in: UnityEngine.Resources (prefabs the start registered, else text files from the Resources folder beside the program) and TextAsset.
+// Engine stand-in: UnityEngine.Resources (prefabs the start registered, else files from the Resources folder beside the program: text, or a blank texture for a .png) and TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,6 +56,8 @@ namespace UnityEngine
                 if (typeof(Component).IsAssignableFrom(systemTypeInstance)) return prefab.GetComponent(systemTypeInstance);
                 return null;
             }
+            if (systemTypeInstance.IsAssignableFrom(typeof(Texture2D)) && FindFile(path) is string image && image.EndsWith(".png"))
+                return new Texture2D(1, 1) { name = Path.GetFileName(path) };   // the art is a blank placeholder
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
             TextAsset asset;
             if (loaded.TryGetValue(path, out asset) && asset) return asset;
