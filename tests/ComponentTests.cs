@@ -167,4 +167,29 @@ public class ComponentTests
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal(Outline, renderer.material.GetColor("_OutlineColor"));
 	}
+
+	[Fact]
+	public void FootStepPlaysOneStepForTouchesWithinHalfASecond()
+	{
+		Harness.Start();
+		SoundManager sounds = Object.FindObjectOfType<SoundManager>();
+		sounds.clips[(int)SoundManager.SoundEffect.Step] = AudioClip.Create("step", 4410, 1, 44100, false);
+		AudioSource source = sounds.GetComponent<AudioSource>();
+		GameObject foot = new GameObject("Foot");
+		foot.AddComponent<BoxCollider>().isTrigger = true;
+		foot.AddComponent<FootStep>();
+		GameObject ground = new GameObject("Ground");
+		ground.transform.position = new Vector3(0, 10, 0);
+		ground.AddComponent<BoxCollider>();
+
+		// Touches the ground, lifts off and touches again: the second step within 0.5 s is silent.
+		foreach (bool plays in new[] { true, false, true })
+		{
+			ground.transform.position = Vector3.zero;
+			EngineHost.RunFrame();
+			Assert.Equal(plays, source.isPlaying);
+			ground.transform.position = new Vector3(0, 10, 0);
+			EngineHost.RunSeconds(0.3f);
+		}
+	}
 }

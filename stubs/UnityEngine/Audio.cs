@@ -18,30 +18,26 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool m_Playing;
-        float m_StartedAt;
+        float m_EndsAt;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
 
-        public bool isPlaying
-        {
-            get
-            {
-                if (m_Playing && !loop && (clip == null || Time.unscaledTime - m_StartedAt >= clip.length))
-                    m_Playing = false;
-                return m_Playing;
-            }
-        }
+        public bool isPlaying => m_Playing && (loop || Time.unscaledTime < m_EndsAt);
 
         public void Play()
         {
             m_Playing = clip != null;
-            m_StartedAt = Time.unscaledTime;
+            m_EndsAt = Time.unscaledTime + (clip != null ? clip.length : 0f);
         }
 
         public void Stop() { m_Playing = false; }
 
-        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip)
+        {
+            m_Playing = true;
+            m_EndsAt = Mathf.Max(m_EndsAt, Time.unscaledTime + clip.length);
+        }
     }
 
     public static class AudioListener
