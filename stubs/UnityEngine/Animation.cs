@@ -148,12 +148,6 @@ namespace UnityEngine
             }
         }
 
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = this[name];
-            return s == null ? null : s.clip;
-        }
-
         // A clip added under a name already there takes its place.
         public void AddClip(AnimationClip clip, string newName)
         {

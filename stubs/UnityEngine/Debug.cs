@@ -17,6 +17,5 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write(message); }
         public static void LogError(object message) { Write(message); }
         public static void LogError(object message, Object context) { Write(message); }
-        public static void LogException(Exception exception) { Write(exception); }
     }
 }

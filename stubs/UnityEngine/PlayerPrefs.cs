@@ -91,13 +91,6 @@ namespace UnityEngine
 
         public static void DeleteKey(string key) { Remove(key); }
 
-        public static void DeleteAll()
-        {
-            Prefs.ints.Clear();
-            Prefs.floats.Clear();
-            Prefs.strings.Clear();
-        }
-
         public static void Save()
         {
             Store store = Prefs;
