@@ -9,10 +9,6 @@ namespace UnityEngine
     {
         Default = 0,
         Once = 1,
-        Clamp = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8,
     }
 
     public class AnimationClip : Object
@@ -101,12 +97,6 @@ namespace UnityEngine
                 m_Stamp = Time.time;
             }
         }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
-        }
     }
 
     public class Animation : Behaviour
@@ -163,18 +153,6 @@ namespace UnityEngine
             m_Clips.Add(clip);
             m_Names.Add(newName);
             states.Add(new AnimationState(this, clip, newName));
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                foreach (AnimationState s in States)
-                {
-                    if (s.enabled) return true;
-                }
-                return false;
-            }
         }
 
         public bool IsPlaying(string name)

@@ -13,7 +13,6 @@ namespace UnityEngine
         public static GUIContent none { get { return new GUIContent(""); } }
 
         public GUIContent(string text) { this.text = text ?? ""; }
-        public GUIContent(Texture image) { this.image = image; }
     }
 
     public class GUIStyle
@@ -108,11 +107,9 @@ namespace UnityEngine
         }
 
         public static void Label(Rect position, string text) { ShowLabel(new GUIContent(text)); }
-        public static void Label(Rect position, Texture image) { ShowLabel(new GUIContent(image)); }
         public static void Label(Rect position, string text, GUIStyle style) { ShowLabel(new GUIContent(text)); }
 
         public static bool Button(Rect position, string text) { return ShowButton(new GUIContent(text), skin.GetStyle("button")); }
-        public static bool Button(Rect position, Texture image) { return ShowButton(new GUIContent(image), skin.GetStyle("button")); }
         public static bool Button(Rect position, string text, GUIStyle style) { return ShowButton(new GUIContent(text), style); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return ShowButton(content, style); }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
         Force = 0,
         Acceleration = 5,
         Impulse = 1,
-        VelocityChange = 2,
     }
 
     public struct Ray
@@ -20,8 +19,8 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
 
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 origin { get { return m_Origin; } }
+        public Vector3 direction { get { return m_Direction; } }
 
         public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
     }
@@ -32,8 +31,6 @@ namespace UnityEngine
 
         public Collider collider => m_Collider;
         public Vector3 point { get; set; }
-        public float distance { get; set; }
-        public Transform transform => m_Collider == null ? null : m_Collider.transform;
     }
 
     public struct LayerMask
@@ -63,9 +60,6 @@ namespace UnityEngine
 
         // The Rigidbody on this object or the nearest parent.
         public Rigidbody attachedRigidbody => gameObject == null ? null : GetComponentInParent<Rigidbody>();
-
-        // The world box around the collider (position, rotation and lossy scale of its transform).
-        public Bounds bounds => WorldBounds();
 
         internal virtual Bounds LocalBounds() => new Bounds(Vector3.zero, Vector3.zero);
 
@@ -157,22 +151,18 @@ namespace UnityEngine
             }
         }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (!isKinematic) velocity += Change(force, mode, mass);
         }
 
-        public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }
         public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
 
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             if (!isKinematic) angularVelocity += Change(torque, mode, mass);
         }
 
-        public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
     }
 
@@ -187,16 +177,12 @@ namespace UnityEngine
         internal Collider m_Collider;
 
         public Collider collider => m_Collider;
-        public GameObject gameObject => m_Collider == null ? null : m_Collider.gameObject;
-        public Vector3 point { get; internal set; }
     }
 
     [Flags]
     public enum CollisionFlags
     {
         None = 0,
-        Sides = 1,
-        Above = 2,
         Below = 4,
     }
 
@@ -233,7 +219,6 @@ namespace UnityEngine
                 var hit = new ControllerColliderHit
                 {
                     m_Collider = other,
-                    point = other.WorldBounds().ClosestPoint(mine.center),
                 };
                 gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
                 if (!Live) break;
@@ -260,7 +245,7 @@ namespace UnityEngine
 
         internal static RaycastHit MakeHit(Collider c, Ray ray, float distance)
         {
-            return new RaycastHit { m_Collider = c, point = ray.GetPoint(distance), distance = distance };
+            return new RaycastHit { m_Collider = c, point = ray.GetPoint(distance) };
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>

@@ -63,7 +63,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Remove(key); Prefs.ints[key] = value; }
         public static void SetFloat(string key, float value) { Remove(key); Prefs.floats[key] = value; }
-        public static void SetString(string key, string value) { Remove(key); Prefs.strings[key] = value ?? ""; }
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue)
@@ -72,7 +71,6 @@ namespace UnityEngine
             return Prefs.ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue)
         {
             float value;

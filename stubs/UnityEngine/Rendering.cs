@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         Repeat = 0,
         Clamp = 1,
-        Mirror = 2,
-        MirrorOnce = 3,
     }
 
     public class Texture : Object
@@ -35,8 +33,6 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        // There are no shaders here: every name is found, as a shader of that name.
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
@@ -141,12 +137,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        // Emitted so far; nothing ages or dies here.
-        public int particleCount { get; private set; }
-
         public void Emit(int count)
         {
-            if (count > 0) particleCount += count;
         }
     }
 }
