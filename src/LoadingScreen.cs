@@ -15,28 +15,13 @@ public class LoadingScreen : MonoBehaviour {
 	/// </summary>
 	private static GameObject sceneMarker;
 
-	private static LoadingScreen instance;
-
-	public static LoadingScreen Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<LoadingScreen>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<LoadingScreen>();
-			}
-			return instance;
-		}
-	}
+	public static LoadingScreen Instance;
 
 	public string defaultText = "Loading...";
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 	}
 
 	/// <summary>

@@ -5,22 +5,7 @@ using UnityEngine;
 /// waits, for example on a sign-in.
 /// </summary>
 public class LoadingSpinner : MonoBehaviour {
-	private static LoadingSpinner instance;
-
-	public static LoadingSpinner Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<LoadingSpinner>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<LoadingSpinner>();
-			}
-			return instance;
-		}
-	}
+	public static LoadingSpinner Instance;
 
 	public string defaultText = "Please wait...";
 
@@ -29,7 +14,7 @@ public class LoadingSpinner : MonoBehaviour {
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 	}
 
 	public void Show(string text = null)

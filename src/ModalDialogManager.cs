@@ -24,28 +24,13 @@ public class ModalDialogManager : MonoBehaviour {
 		}
 	}
 
-	private static ModalDialogManager instance;
-
-	public static ModalDialogManager Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<ModalDialogManager>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<ModalDialogManager>();
-			}
-			return instance;
-		}
-	}
+	public static ModalDialogManager Instance;
 
 	private List<Popup> popups = new List<Popup>();
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 	}
 
 	/// <summary>

@@ -17,22 +17,7 @@ public class OverlayMessageManager : MonoBehaviour {
 		}
 	}
 
-	private static OverlayMessageManager instance;
-
-	public static OverlayMessageManager Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<OverlayMessageManager>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<OverlayMessageManager>();
-			}
-			return instance;
-		}
-	}
+	public static OverlayMessageManager Instance;
 
 	/// <summary>
 	/// Seconds each message stays up, on unscaled time so a pause does not hold it.
@@ -44,7 +29,7 @@ public class OverlayMessageManager : MonoBehaviour {
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 	}
 
 	public static void ShowMessage(string title, string text)

@@ -22,28 +22,13 @@ public class PriorityMessageManager : MonoBehaviour
 	/// </summary>
 	private const string legacyPrefsKey = "priority_messages_shown";
 
-	private static PriorityMessageManager instance;
-
-	public static PriorityMessageManager Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<PriorityMessageManager>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<PriorityMessageManager>();
-			}
-			return instance;
-		}
-	}
+	public static PriorityMessageManager Instance;
 
 	public SavedMessages messages = new SavedMessages();
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 	}
 
 	public void InitSyncV2()

@@ -79,22 +79,7 @@ public class SaveManager : MonoBehaviour
 	/// </summary>
 	public static event Action SyncedToDifferentSaveInstance;
 
-	private static SaveManager instance;
-
-	public static SaveManager Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<SaveManager>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<SaveManager>();
-			}
-			return instance;
-		}
-	}
+	public static SaveManager Instance;
 
 	public SaveRecord LocalSave { get; private set; }
 
@@ -102,7 +87,7 @@ public class SaveManager : MonoBehaviour
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 		LocalSave = HasSyncV2Save() ? JsonUtility.FromJson<SaveRecord>(ReadFile(saveFile)) : NewRecord();
 		syncState = File.Exists(GetPath(syncFile)) ? JsonUtility.FromJson<SyncState>(ReadFile(syncFile)) : new SyncState();
 	}

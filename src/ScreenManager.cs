@@ -17,22 +17,7 @@ public class ScreenManager : MonoBehaviour {
 	const float maxFontScale = 2f;
 	const float fontScaleStep = 0.1f;
 
-	private static ScreenManager instance;
-
-	public static ScreenManager Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<ScreenManager>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<ScreenManager>();
-			}
-			return instance;
-		}
-	}
+	public static ScreenManager Instance;
 
 	public GUISkin skin;
 
@@ -43,7 +28,7 @@ public class ScreenManager : MonoBehaviour {
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 		fontScale = PlayerPrefs.GetFloat("font_scale", 1f);
 	}
 

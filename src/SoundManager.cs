@@ -16,22 +16,7 @@ public class SoundManager : MonoBehaviour {
 		PayEpic
 	}
 
-	private static SoundManager instance;
-
-	private static SoundManager Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<SoundManager>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<SoundManager>();
-			}
-			return instance;
-		}
-	}
+	private static SoundManager Instance;
 
 	/// <summary>
 	/// One clip for each SoundEffect, in the order of the enum. An effect without a clip is silent.
@@ -42,7 +27,7 @@ public class SoundManager : MonoBehaviour {
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 		source = GetComponent<AudioSource>();
 	}
 

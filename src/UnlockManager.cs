@@ -36,28 +36,13 @@ public class UnlockManager : MonoBehaviour
 		new Unlockable { id = "honor_code", name = "Code of Honor", glory = 60000 }
 	};
 
-	private static UnlockManager instance;
-
-	public static UnlockManager Instance
-	{
-		// Falls back to the GameManager, which holds the managers, when none has woken up yet.
-		get
-		{
-			if (!instance)
-			{
-				instance = Game.Instance.GetComponent<UnlockManager>();
-				if (!instance)
-					instance = Game.Instance.gameObject.AddComponent<UnlockManager>();
-			}
-			return instance;
-		}
-	}
+	public static UnlockManager Instance;
 
 	public List<Unlockable> Unlocks { get; set; }
 
 	void Awake()
 	{
-		instance = this;
+		Instance = this;
 		Unlocks = new List<Unlockable>();
 	}
 
