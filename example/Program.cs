@@ -57,10 +57,11 @@ public static class Program
 				EngineHost.RunSeconds(0.5f);
 				break;
 			case "tap":
-				GameObject go = GameObject.Find(rest);
+				string[] t = rest.Split(' ');
+				GameObject go = GameObject.Find(t[0]);
 				if (!go)
-					throw new ArgumentException("no active object named " + rest);
-				Tap(go);
+					throw new ArgumentException("no active object named " + t[0]);
+				Tap(go, t.Length > 1 ? float.Parse(t[1], CultureInfo.InvariantCulture) : 0f);
 				break;
 			case "press":
 				string[] nm = rest.Split(' ');
@@ -108,13 +109,15 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The pointer goes down over the object, stays a frame and comes up, as a finger tapping it.
+	/// The pointer goes down over the object, stays a frame (or the seconds given) and comes up, as a
+	/// finger tapping or holding it.
 	/// </summary>
-	static void Tap(GameObject go)
+	static void Tap(GameObject go, float seconds)
 	{
 		Vector3 screen = Camera.main.WorldToScreenPoint(go.transform.position);
 		EngineHost.PointerDown(screen);
 		EngineHost.RunFrame();
+		EngineHost.RunSeconds(seconds);
 		EngineHost.RunFrame();
 		EngineHost.PointerUp();
 		EngineHost.RunSeconds(0.5f);

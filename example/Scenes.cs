@@ -20,7 +20,6 @@ public static class Scenes
 
 	static readonly List<GameObject> made = new List<GameObject>();
 	static readonly List<GameObject> roots = new List<GameObject>();
-	static readonly List<GameObject> hidden = new List<GameObject>();
 
 	public static void Register()
 	{
@@ -43,18 +42,16 @@ public static class Scenes
 
 	/// <summary>
 	/// As a scene file loads: every object is made and its fields set first, then the objects come
-	/// to life (Awake, OnEnable), but for those the scene keeps inactive.
+	/// to life (Awake, OnEnable).
 	/// </summary>
 	static void Scene(string name, Action build)
 	{
 		EngineHost.RegisterScene(name, () =>
 		{
 			roots.Clear();
-			hidden.Clear();
 			build();
 			foreach (GameObject go in roots)
-				if (!hidden.Contains(go))
-					go.SetActive(true);
+				go.SetActive(true);
 		});
 	}
 
@@ -175,7 +172,8 @@ public static class Scenes
 			go.AddComponent<Player>();
 			PlayerController controller = go.AddComponent<PlayerController>();
 			controller.cursorParticles = Make("CursorParticles", Vector3.zero, go.transform).AddComponent<ParticleSystem>();
-			AdventureManager adventures = go.AddComponent<AdventureManager>();
+			// On an object of its own: the adventure hides itself (SetActive) while the character sheet shows.
+			AdventureManager adventures = Make("AdventureManager", Vector3.zero, go.transform).AddComponent<AdventureManager>();
 			adventures.characterButtonStyle = new GUIStyle { name = "Character" };
 			adventures.enabled = false;
 			go.AddComponent<CharacterFactory>();
@@ -194,10 +192,19 @@ public static class Scenes
 			GameObject root = Make("ReEnterCredentialsRoot", Vector3.zero, view.transform);
 			Set(credentials, "_canvas", view.AddComponent<Canvas>());
 			Set(credentials, "_root", root);
+			Make("ReEnterTitle", Vector3.zero, root.transform).AddComponent<Text>().text = "Sign in again to keep saving in the cloud";
 			Set(credentials, "_emailField", Field("ReEnterEmail", root.transform));
 			Set(credentials, "_passwordField", Field("ReEnterPassword", root.transform));
 			view.GetComponent<Canvas>().enabled = false;
 			root.SetActive(false);
+			// The sign-in form, hidden until its entry opens it (press SignInForm Open), in every scene.
+			Make("SignInEntry", Vector3.zero, go.transform).AddComponent<Text>().text = "Cloud save: Sign in";
+			GameObject form = Make("SignInForm", Vector3.zero, go.transform);
+			SignInForm signIn = form.AddComponent<SignInForm>();
+			Make("SignInTitle", Vector3.zero, form.transform).AddComponent<Text>().text = "Sign in to save in the cloud";
+			Set(signIn, "emailField", Field("Email", form.transform));
+			Set(signIn, "passwordField", Field("Password", form.transform));
+			form.SetActive(false);
 		});
 
 		Prefab("SceneNameRender", go =>
@@ -225,6 +232,9 @@ public static class Scenes
 		MainCamera(new Vector3(0, 0, -10), Vector3.zero);
 		GameObject manager = (GameObject)UnityEngine.Object.Instantiate(gameManager);
 		manager.name = "GameManager";
+		// Its parts are reached by name in every scene, the hidden sign-in form too.
+		for (int i = 0; i < manager.transform.childCount; i++)
+			made.Add(manager.transform.GetChild(i).gameObject);
 		Make("GameLoader", Vector3.zero).AddComponent<GameLoader>();
 	}
 
@@ -248,14 +258,6 @@ public static class Scenes
 		menu.closeButton = Button3D("QualityClose", new Vector3(0, -3.5f, 0), quality.transform);
 		menu.currentText = Text3D("QualityText", new Vector3(0, -2, 0), "", quality.transform);
 		menu.notification = Text3D("QualityNotice", new Vector3(0, -2.7f, 0), "Restart the game to use the new quality.", quality.transform).gameObject;
-
-		// The sign-in form opens from the menu's button (press SignInForm Open).
-		GameObject form = Make("SignInForm", Vector3.zero);
-		hidden.Add(form);
-		SignInForm signIn = form.AddComponent<SignInForm>();
-		Make("SignInTitle", Vector3.zero, form.transform).AddComponent<Text>().text = "Sign in to save in the cloud";
-		Set(signIn, "emailField", Field("Email", form.transform));
-		Set(signIn, "passwordField", Field("Password", form.transform));
 	}
 
 	/// <summary>

@@ -105,22 +105,16 @@ public class JourneyTests
 	public void HomeWalksRunsListsGiversAndTheSaunaWhileWounded()
 	{
 		NewCharacter();
+		// Held past a second, the character runs: in the two seconds of this hold and release it
+		// goes further than walking (3 a second) would.
+		Vector3 spawn = CharacterPosition;
+		Harness.Do("tap Customization 1.5");
+		Assert.True(Vector3.Distance(spawn, CharacterPosition) > 7f, "holding runs");
+
 		Harness.Do("tap Ground");
 		Vector3 start = CharacterPosition;
 		EngineHost.RunSeconds(0.5f);
-		float walked = Vector3.Distance(start, CharacterPosition);
-		Assert.True(walked > 0.3f, "a tap walks");
-
-		// Held past a second, the character runs after the pointer: twice the walking pace.
-		Vector3 far = Camera.main.WorldToScreenPoint(new Vector3(20, 0, 20));
-		EngineHost.PointerDown(far);
-		EngineHost.RunSeconds(1.2f);
-		Vector3 before = CharacterPosition;
-		EngineHost.RunSeconds(0.5f);
-		float ran = Vector3.Distance(before, CharacterPosition);
-		EngineHost.PointerUp();
-		EngineHost.RunFrame();
-		Assert.True(ran > walked * 1.5f, "holding runs: " + ran + " against " + walked);
+		Assert.True(Vector3.Distance(start, CharacterPosition) > 0.3f, "a tap walks");
 
 		Harness.Do("click Adventures");
 		See("button: Customize Character", "button: Nets on the Shore");

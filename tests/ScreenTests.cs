@@ -86,7 +86,7 @@ public class ScreenTests
 		Assert.True(Authenticator.HasLoggedIn);
 
 		Form("viking@mail.test", "longenough");
-		Harness.Do("press SignInForm SignIn");
+		Harness.Do("press SignInForm SignIn", "wait 1");
 		Assert.Contains("Login succeeded", Screen());
 		Harness.Do("click OK");
 		Assert.DoesNotContain("Sign in to save", Screen());
@@ -124,18 +124,16 @@ public class ScreenTests
 		Form("a@b.test", "seven77");
 		Harness.Do("press SignInForm SignIn");
 		Assert.Contains("Incorrect password", Screen());
-		Harness.Do("click OK", "type Password wrongpassword", "press SignInForm SignIn");
+		Harness.Do("click OK", "type Password wrongpassword", "press SignInForm SignIn", "wait 1");
 		Assert.Contains("Wrong email or password.", Screen());
 
-		// The service gets no login while offline: the form gives up after its time-out.
-		Harness.Do("click Cancel", "type Password " + new string('x', 24));
-		UnityEngine.Object.FindObjectOfType<SignInForm>().SignIn();
-		Harness.Do("offline", "wait 45");
+		// The answer falls due while offline and is lost: the form gives up after its time-out.
+		Harness.Do("click Cancel", "type Password " + new string('x', 24), "press SignInForm SignIn", "offline", "wait 45");
 		Assert.Contains("Please wait...", Screen());
 		Harness.Do("wait 6");
 		Assert.Contains("Login failed", Screen());
 		Assert.DoesNotContain("Please wait...", Screen());
-		Harness.Do("online", "click RETRY");
+		Harness.Do("online", "click RETRY", "wait 1");
 		Assert.Contains("Login succeeded", Screen());
 	}
 
@@ -143,20 +141,30 @@ public class ScreenTests
 	public void DeAuthorisedAccountReEntersCredentials()
 	{
 		string path = Harness.Start();
+		Harness.Do("click Begin", "wait 1");
+		Harness.Start(path);
+		// Resumed at home, the form is reached from its entry.
+		Assert.Contains("text SignInEntry: Cloud save: Sign in", Screen());
 		Form("skald@mail.test", "longenough");
 		Harness.Do("press SignInForm CreateAccount", "click OK");
 		string file = Path.Combine(path, "accounts.json");
 		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"sessionToken\":\"\\w+\"", "\"sessionToken\":\"revoked\""));
 
+		// The service refuses the session at the first cloud sync, not while loading.
 		Harness.Start(path);
+		Assert.Null(GameObject.Find("ReEnterCredentialsRoot"));
+		Harness.Do("click Adventures", "click Nets on the Shore", "wait 6", "click I'll think about it...");
 		Assert.False(Authenticator.HasLoggedIn);
-		Assert.NotNull(GameObject.Find("ReEnterCredentialsRoot"));
+		Assert.False(ScreenManager.RenderOnGUI);
+		Assert.Contains("text ReEnterTitle:", Screen());
 		Assert.Equal("skald@mail.test", GameObject.Find("ReEnterEmail").GetComponent<UnityEngine.UI.InputField>().text);
 		Harness.Do("type ReEnterPassword short", "press ReEnterCredentials SignIn");
 		Assert.Contains("Too short password", Screen());
-		Harness.Do("click OK", "type ReEnterPassword wrongpassword", "press ReEnterCredentials SignIn");
+		Harness.Do("click OK", "type ReEnterPassword wrongpassword", "press ReEnterCredentials SignIn", "wait 1");
 		Assert.Contains("Sign in failed", Screen());
-		Harness.Do("click OK", "type ReEnterPassword longenough", "press ReEnterCredentials SignIn");
+		Harness.Do("click OK", "offline", "type ReEnterPassword longenough", "press ReEnterCredentials SignIn");
+		Assert.Contains("Could not reach the sign-in service.", Screen());
+		Harness.Do("click OK", "online", "press ReEnterCredentials SignIn", "wait 1");
 		Assert.True(Authenticator.HasLoggedIn);
 		Assert.Null(GameObject.Find("ReEnterCredentialsRoot"));
 		Assert.Contains("Signed in", Screen());

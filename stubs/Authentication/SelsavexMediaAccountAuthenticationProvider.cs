@@ -28,6 +28,37 @@ namespace SelsavexMedia.Authentication
 			public string sessionToken;
 		}
 
+		/// <summary>
+		/// Delivers an answer of the service once the seconds of unscaled time that a request takes
+		/// have passed; an answer that falls due while the connection is gone is lost.
+		/// </summary>
+		class Answer : MonoBehaviour
+		{
+			float timeLeft;
+			Action deliver;
+
+			public static void After(float seconds, Action deliver)
+			{
+				GameObject go = new GameObject("SignInServiceAnswer");
+				DontDestroyOnLoad(go);
+				Answer answer = go.AddComponent<Answer>();
+				answer.timeLeft = seconds;
+				answer.deliver = deliver;
+			}
+
+			void Update()
+			{
+				timeLeft -= Time.unscaledDeltaTime;
+				if (timeLeft > 0)
+					return;
+				Destroy(gameObject);
+				if (Application.internetReachability != NetworkReachability.NotReachable)
+					deliver();
+			}
+		}
+
+		const float answerDelay = 1f;
+
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { IncludeFields = true };
 
 		public Provider ProviderType
@@ -48,26 +79,34 @@ namespace SelsavexMedia.Authentication
 		}
 
 		/// <summary>
-		/// Signs in with an account made by CreateAccount. onSuccess gets the session's access token,
-		/// onError the reason it was refused. A login sent without a connection is lost: no answer
-		/// comes, and the caller's own time-out ends the wait.
+		/// Signs in with an account made by CreateAccount. The answer comes after the time a request
+		/// takes (answerDelay seconds of unscaled time): onSuccess gets the session's access token,
+		/// onError the reason it was refused. Without a connection it is refused at once; an answer
+		/// that falls due while the connection is gone is lost, and the caller's own time-out ends the
+		/// wait.
 		/// </summary>
 		public void Login(string email, string password, Action<string> onSuccess, Action<string> onError)
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable)
-				return;
-
-			AccountFile file = Read();
-			Account account = Find(file, email);
-			if (account == null || account.passwordHash != Hash(account.salt, password))
 			{
-				onError("Wrong email or password.");
+				onError("Could not reach the sign-in service.");
 				return;
 			}
 
-			account.accessToken = Guid.NewGuid().ToString("N");
-			StartSession(file, account);
-			onSuccess(account.accessToken);
+			Answer.After(answerDelay, () =>
+			{
+				AccountFile file = Read();
+				Account account = Find(file, email);
+				if (account == null || account.passwordHash != Hash(account.salt, password))
+				{
+					onError("Wrong email or password.");
+					return;
+				}
+
+				account.accessToken = Guid.NewGuid().ToString("N");
+				StartSession(file, account);
+				onSuccess(account.accessToken);
+			});
 		}
 
 		/// <summary>
@@ -100,27 +139,33 @@ namespace SelsavexMedia.Authentication
 		}
 
 		/// <summary>
-		/// Takes up the session kept from the last run. A session its account no longer accepts is
-		/// dropped and the provider reported as de-authorized, keeping the email for signing in again.
+		/// Takes up the session kept from the last run, as the device kept it: the service is first
+		/// asked about it at the next request (CheckSession).
 		/// </summary>
 		internal void RestoreSession()
 		{
 			AccountFile file = Read();
 			Email = file.sessionEmail;
-			IsLoggedIn = false;
-			if (string.IsNullOrEmpty(file.sessionToken))
-				return;
+			IsLoggedIn = !string.IsNullOrEmpty(file.sessionToken);
+		}
 
+		/// <summary>
+		/// The service's answer to a request made with the session: a session its account no longer
+		/// accepts is dropped and the provider reported as de-authorized, keeping the email for
+		/// signing in again.
+		/// </summary>
+		internal bool CheckSession()
+		{
+			AccountFile file = Read();
 			Account account = Find(file, file.sessionEmail);
 			if (account != null && account.accessToken == file.sessionToken)
-			{
-				IsLoggedIn = true;
-				return;
-			}
+				return true;
 
 			file.sessionToken = null;
 			Write(file);
+			IsLoggedIn = false;
 			Authenticator.DeAuthorize(this);
+			return false;
 		}
 
 		void StartSession(AccountFile file, Account account)

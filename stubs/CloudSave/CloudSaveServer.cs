@@ -1,10 +1,12 @@
 // Stands in for the studio's cloud-save server, which keeps one copy of the save per signed-in
 // account. Nothing is sent anywhere: the remote copies are files in a folder of their own
 // (CloudSave) inside Application.persistentDataPath, one per account, and the server can't be
-// reached while the device is offline (Application.internetReachability).
+// reached while the device is offline (Application.internetReachability). Every request is made with
+// the signed-in session, which the sign-in stand-in checks.
 using System;
 using System.IO;
 using UnityEngine;
+using SelsavexMedia.Authentication;
 
 namespace CloudSave
 {
@@ -34,12 +36,15 @@ namespace CloudSave
 
 		/// <summary>
 		/// Reads the account's copy; null when the account has none. Throws IOException while the
-		/// server can't be reached.
+		/// server can't be reached, or when the sign-in service refuses the session the request is
+		/// made with.
 		/// </summary>
 		public static RemoteSave Read(string account)
 		{
 			if (!IsReachable)
 				throw new IOException("Cloud save server not reachable");
+			if (!Authenticator.GetProvider<SelsavexMediaAccountAuthenticationProvider>().CheckSession())
+				throw new IOException("The sign-in session was refused");
 
 			string path = GetPath(account);
 			if (!File.Exists(path))
