@@ -1,18 +1,20 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// The character sheet: level, age, clan, religion, glory, silver, wounds and the perks, each perk
 /// told about in the details panel. Open shows it over the adventure and calls onClose when it is
 /// closed. The MainMenu scene holds one with isNewCharacter set: there it is the choice of a new
-/// character (clan, religion and gender, named by the player's default name), who then goes home.
+/// character (clan, religion, gender and the unlocked perks it takes, named by the player's default
+/// name), who then goes home. Darkness and Foreigner are among the clans once unlocked.
 /// </summary>
 public class CharacterMenu : MonoBehaviour
 {
     public bool isNewCharacter;
 
-    static readonly Clan[] clans = {Clan.Elk, Clan.Eagle, Clan.Darkness, Clan.Bear, Clan.Clanless};
-    static readonly string[] clanPerks = {"elk_clan", "eagle_clan", "darkness_clan", "bear_clan", "clanless"};
+    static readonly Clan[] clans = {Clan.Elk, Clan.Eagle, Clan.Darkness, Clan.Bear, Clan.Clanless, Clan.Foreigner};
+    static readonly string[] clanPerks = {"elk_clan", "eagle_clan", "darkness_clan", "bear_clan", "clanless", "foreigner"};
     static readonly Religion[] religions = {Religion.Christian, Religion.Pagan, Religion.Worldly};
     static readonly string[] religionPerks = {"christian", "pagan", "worldly"};
     static readonly Gender[] genders = {Gender.Male, Gender.Female};
@@ -27,6 +29,7 @@ public class CharacterMenu : MonoBehaviour
     int clanIndex;
     int religionIndex = 1;
     Gender gender;
+    List<UnlockManager.Unlockable> perks = new List<UnlockManager.Unlockable>();
 
     public static void Open(CareerData career, CharacterData character, Action onClose, bool isNewCharacter, Texture portrait)
     {
@@ -124,11 +127,13 @@ public class CharacterMenu : MonoBehaviour
         Rect row = new Rect(Screen.width * 0.05f, Screen.height * 0.3f, Screen.width * 0.9f, buttonHeight);
 
         GUI.Label(new Rect(row.x, Screen.height * 0.2f, row.width, buttonHeight), "A new warrior: " + Player.GetPlayerData().GetDefaultName(religions[religionIndex], gender)
-            + ", " + gender + ", " + clans[clanIndex] + ", " + religions[religionIndex], "adventureText");
+            + ", " + gender + ", " + clans[clanIndex] + ", " + religions[religionIndex] + string.Concat(perks.ConvertAll(p => ", " + p.name)), "adventureText");
 
+        int column = 0;
         for (int i = 0; i < clans.Length; i++)
         {
-            if (GUI.Button(new Rect(row.x + i * buttonWidth, row.y, buttonWidth * 0.95f, buttonHeight), clans[i].ToString()))
+            bool offered = !UnlockManager.unlockables.Exists(u => u.id == clanPerks[i]) || UnlockManager.IsUnlocked(clanPerks[i]);
+            if (offered && GUI.Button(new Rect(row.x + column++ * buttonWidth, row.y, buttonWidth * 0.95f, buttonHeight), clans[i].ToString()))
             {
                 SoundManager.PlaySound(SoundManager.SoundEffect.Click);
                 clanIndex = i;
@@ -153,6 +158,20 @@ public class CharacterMenu : MonoBehaviour
             }
         }
         row.y += buttonHeight * 1.2f;
+        // The unlocked perks that are no clan, each taken or dropped by its button.
+        column = 0;
+        foreach (UnlockManager.Unlockable unlock in UnlockManager.Instance.Unlocks)
+        {
+            if (Array.IndexOf(clanPerks, unlock.id) < 0 && GUI.Button(new Rect(row.x + column++ * buttonWidth, row.y, buttonWidth * 0.95f, buttonHeight), unlock.name))
+            {
+                SoundManager.PlaySound(SoundManager.SoundEffect.Click);
+                if (!perks.Remove(unlock))
+                {
+                    perks.Add(unlock);
+                }
+            }
+        }
+        row.y += buttonHeight * 1.2f;
         if (GUI.Button(new Rect(row.x, row.y, buttonWidth * 2f, buttonHeight), "Begin"))
         {
             SoundManager.PlaySound(SoundManager.SoundEffect.ClickBig);
@@ -170,6 +189,7 @@ public class CharacterMenu : MonoBehaviour
         data.gender = gender;
         data.AddPerk(clanPerks[clanIndex]);
         data.AddPerk(religionPerks[religionIndex]);
+        perks.ForEach(p => data.AddPerk(p.id));
         data.name = Player.GetPlayerData().GetDefaultName(religions[religionIndex], gender);
         data.level = Player.GetCharacterData() != null ? Player.GetCharacterData().level : 1;
         data.AutoSelectEquipment();

@@ -87,6 +87,7 @@ public class QualityMenu : MonoBehaviour
         // current one.
         PlayerPrefs.SetInt("quality_level", QualitySettings.GetQualityLevel());
         targetQuality = QualitySettings.GetQualityLevel();
+        notification.SetActive(false);
         currentText.text = "Quality: "+QualitySettings.names[QualitySettings.GetQualityLevel()];
 		if (OnQualityChange != null) OnQualityChange();
 	}

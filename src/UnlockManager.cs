@@ -84,7 +84,7 @@ public class UnlockManager : MonoBehaviour
 		}
 	}
 
-	private static bool IsUnlocked(string id)
+	public static bool IsUnlocked(string id)
 	{
 		return Instance.Unlocks.Exists(u => u.id == id);
 	}

@@ -56,12 +56,19 @@ public class JourneyTests
 	{
 		Harness.Start();
 		Character.level = 3;
-		Harness.Do("click Darkness", "click Christian", "click Female", "click Begin", "wait 1");
+		// Darkness, Foreigner and the unlocked perks are offered once unlocked, not before.
+		Assert.DoesNotContain("button: Darkness", Harness.Screen());
+		UnlockManager.CheckUnlocks(30000);
+		Harness.Do("wait 0.1", "click Darkness", "click Christian", "click Female", "click Shaman");
+		See("button: Foreigner", "Female, Darkness, Christian, Shaman");
+		Assert.DoesNotContain("Code of Honor", Harness.Screen());
+		Harness.Do("click Begin", "wait 1");
 		See("-- scene: Home", "button: Adventures");
 		CharacterData c = Character;
 		Assert.Equal((Clan.Darkness, Religion.Christian, Gender.Female, 1), (c.clan, c.religion, c.gender, c.level));
 		Assert.Equal(Player.GetPlayerData().GetDefaultName(Religion.Christian, Gender.Female), c.name);
 		Assert.Contains("darkness_clan", c.perks);
+		Assert.Contains("shaman", c.perks);
 		Assert.True(c.isAlive);
 		Assert.NotEmpty(c.selectedEquipment);
 		Assert.Equal(300 + 900, Career.experience);

@@ -30,6 +30,11 @@ public class ScreenTests
 		Harness.Start(path);
 		Assert.Equal(4, QualitySettings.GetQualityLevel());
 		Assert.Contains("Quality: Very High", Screen());
+		// Auto applies the detected level at once: the notice of a deferred change goes.
+		Harness.Do("tap QualityPlus");
+		Assert.Contains("Restart the game", Screen());
+		Harness.Do("tap QualityAuto");
+		Assert.DoesNotContain("Restart the game", Screen());
 	}
 
 	[Fact]
