@@ -166,17 +166,29 @@ public static class AdventureFactory
         return null;
     }
 
+    /// <summary>
+    /// The choice on the screen given, else on another screen of the adventure: once a choice has
+    /// led on, the saved screen is the one it led to. Choice ids are unique within an adventure.
+    /// </summary>
     public static AdventureChoice GetChoice(int adventureId, int screenId, int choiceId)
     {
         Dictionary<int, AdventureScreen> adventureScreens;
         AdventureScreen screen;
-        if (screens.TryGetValue(adventureId, out adventureScreens) && adventureScreens.TryGetValue(screenId, out screen))
+        if (screens.TryGetValue(adventureId, out adventureScreens))
         {
-            foreach (AdventureChoice choice in screen.choices)
+            List<AdventureScreen> search = new List<AdventureScreen>(adventureScreens.Values);
+            if (adventureScreens.TryGetValue(screenId, out screen))
             {
-                if (choice.id == choiceId)
+                search.Insert(0, screen);
+            }
+            foreach (AdventureScreen s in search)
+            {
+                foreach (AdventureChoice choice in s.choices)
                 {
-                    return choice;
+                    if (choice.id == choiceId)
+                    {
+                        return choice;
+                    }
                 }
             }
         }

@@ -610,6 +610,7 @@ public class AdventureManager : MonoBehaviour {
             visitedSauna = false;
             if (screen == null)
             {
+                Player.GetPlayerData().playerState = PlayerData.State.Home;
                 Exit();
                 LoadLevel(Region.current.ToString());
             }
@@ -649,6 +650,7 @@ public class AdventureManager : MonoBehaviour {
         }
         else
         {
+            Player.GetPlayerData().playerState = PlayerData.State.Home;
             Exit();
             LoadLevel(Region.current.ToString());
         }
@@ -739,6 +741,7 @@ public class AdventureManager : MonoBehaviour {
         }
         else
         {
+            Player.GetPlayerData().playerState = PlayerData.State.Home;
             Exit();
             LoadLevel(Region.current.ToString());
         }
@@ -753,6 +756,7 @@ public class AdventureManager : MonoBehaviour {
             }
             NextScreen(AdventureFactory.GetScreen(LastChoice.nextScreenId, currentEntryPointId));
         } else {
+            Player.GetPlayerData().playerState = PlayerData.State.Home;
             Exit();
             LoadLevel(Region.current.ToString());
         }

@@ -100,12 +100,35 @@ public class JourneyTests
 		Harness.Do("tap StartGameButton", "wait 1", "click Quick Feet");
 		See("label: A Day of Knots");
 		Assert.Equal((2, 10), (Character.level, Career.glory));
+		// Restarted there, the screen shows as it did: its choice is found on the screen before.
+		Harness.Start(path);
+		See("label: A Day of Knots");
+		Assert.DoesNotContain("I'll think about it...", Harness.Screen());
+		Assert.Equal(111, Player.GetPlayerData().lastChoice);
 		Harness.Do("click Take the fish to the market", "wait 1");
 		See("-- scene: Home", "button: Adventures");
 
 		string third = Harness.Play(path);
 		Assert.Contains("-- scene: Home", third);
 		Assert.DoesNotContain("A Day of Knots", third);
+
+		// An adventure that ends at the region after a won fight and its level-up: a restart
+		// resumes at the region, the rewards given once.
+		Harness.Start(path);
+		Harness.Do("tap ToThickwood", "wait 8", "tap Giver0", "wait 6", "click Cross without paying", "click Fight!", "wait 3");
+		EngineHost.ClickButton("Fight");
+		EngineHost.RunFrame();
+		Combat combat = Object.FindObjectOfType<Combat>();
+		combat.warriorTwo.TakeHit(combat.warriorOne, 100f);
+		Career.experience = 900;
+		Harness.Do("wait 3", "click Continue", "wait 1");
+		See("label: Level up!");
+		Harness.Do("click Continue", "wait 8");
+		See("-- scene: Thickwood");
+		(int, int, int) rewarded = (Character.level, Career.money, Career.glory);
+		Harness.Start(path);
+		See("-- scene: Thickwood", "button: Adventures");
+		Assert.Equal(rewarded, (Character.level, Career.money, Career.glory));
 	}
 
 	[Fact]
