@@ -124,6 +124,10 @@ public class Player : MonoBehaviour
                 () =>
                 {
                     if (GameVersion.ShouldDebug()) Debug.Log("Reloading game");
+                    // An adventure still closing is dropped: its exit would write this device's
+                    // adventure into the reloaded data.
+                    AdventureManager.Instance.CancelInvoke("Exit2");
+                    AdventureManager.Instance.enabled = false;
                     LoadData();
                     Game.IsPaused = false;
                     SceneManager.LoadScene("MainMenu");

@@ -85,6 +85,12 @@ public class SaveManager : MonoBehaviour
 
 	private SyncState syncState;
 
+	/// <summary>
+	/// Set when a conflict has put the cloud copy in LocalSave: until the game has loaded it, the
+	/// player's data is the device's stale game, and nothing is collected or synced.
+	/// </summary>
+	private bool reloadPending;
+
 	void Awake()
 	{
 		Instance = this;
@@ -146,10 +152,16 @@ public class SaveManager : MonoBehaviour
 
 	/// <summary>
 	/// Takes the player's data into LocalSave and writes it; with sync, then syncs with the cloud
-	/// save. Without a player with a controller, LocalSave is written as it is.
+	/// save. Without a player with a controller, LocalSave is written as it is. After a conflict,
+	/// nothing is saved until the game has loaded the cloud copy.
 	/// </summary>
 	public void Save(bool sync)
 	{
+		if (reloadPending && Player.Instance && Player.Instance.playerData != LocalSave.playerData)
+		{
+			return;
+		}
+		reloadPending = false;
 		Collect();
 		WriteLocal();
 		if (sync)
@@ -236,6 +248,7 @@ public class SaveManager : MonoBehaviour
 		else if (remote != null && remote.revision != syncState.revision)
 		{
 			TakeRemote(remote);
+			reloadPending = true;
 			Raise(SyncConflicted);
 		}
 		else if (Upload())

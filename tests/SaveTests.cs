@@ -63,13 +63,23 @@ public class SaveTests
 		string guid = SaveManager.Instance.LocalSave.guid;
 		Assert.Equal(guid, CloudSaveServer.Read(account).guid);
 
-		// Another device of the same save instance wrote since: the cloud copy is loaded on RELOAD.
-		SaveManager.Instance.LocalSave.characterData.name = "Cloudborn";
-		CloudSaveServer.Write(account, guid, JsonUtility.ToJson(SaveManager.Instance.LocalSave));
-		Player.Instance.SaveData(true);
-		Assert.True(Game.IsPaused);
-		Harness.Do("click RELOAD", "wait 1");
-		Assert.Equal(("MainMenu", "Cloudborn"), (SceneManager.GetActiveScene().name, Player.GetCharacterData().name));
+		// Another device of the same save instance went elsewhere since. Met as an adventure is
+		// left (thinking about it, then walking on), RELOAD and Continue play the cloud's game, and
+		// the cloud copy keeps it.
+		foreach ((string giver, string choice, RegionId region) in new[] { ("Giver1", "I'll think about it...", RegionId.Thickwood), ("Giver0", "Turn back into the woods", RegionId.Home) })
+		{
+			SaveManager.SaveRecord cloud = JsonUtility.FromJson<SaveManager.SaveRecord>(JsonUtility.ToJson(SaveManager.Instance.LocalSave));
+			cloud.characterData.name = "Cloudborn " + region;
+			cloud.careerData.lastRegion = region;
+			CloudSaveServer.Write(account, guid, JsonUtility.ToJson(cloud));
+			Harness.Do("tap " + giver, "wait 6", "click " + choice);
+			Assert.True(Game.IsPaused);
+			Harness.Do("click RELOAD", "wait 1");
+			Assert.Equal(("MainMenu", cloud.characterData.name), (SceneManager.GetActiveScene().name, Player.GetCharacterData().name));
+			Harness.Do("tap StartGameButton", "wait 2");
+			SaveManager.SaveRecord kept = JsonUtility.FromJson<SaveManager.SaveRecord>(CloudSaveServer.Read(account).data);
+			Assert.Equal((region.ToString(), cloud.characterData.name, region, cloud.playerData.lastAdventureId), (SceneManager.GetActiveScene().name, kept.characterData.name, kept.careerData.lastRegion, kept.playerData.lastAdventureId));
+		}
 
 		// A copy of another save instance: Device keeps this one and uploads it.
 		CloudSaveServer.Write(account, "other", JsonUtility.ToJson(new SaveManager.SaveRecord()));

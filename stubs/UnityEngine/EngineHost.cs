@@ -200,12 +200,19 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + delay });
         }
 
-        // Due invokes (scaled time) call their method by name, unless the script was destroyed.
+        internal static void CancelInvoke(MonoBehaviour target, string method)
+        {
+            foreach (InvokeEntry e in invokes)
+                if (e.target == target && e.method == method) e.done = true;
+        }
+
+        // Due invokes (scaled time) call their method by name, unless the script was destroyed or the
+        // invoke cancelled.
         static void RunInvokes()
         {
             foreach (InvokeEntry e in invokes.ToArray())
             {
-                if (e.target.destroyed) { e.done = true; continue; }
+                if (e.done || e.target.destroyed) { e.done = true; continue; }
                 if (Time.time < e.due) continue;
                 e.done = true;
                 if (!e.target.Call(e.method))

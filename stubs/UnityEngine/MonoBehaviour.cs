@@ -128,6 +128,11 @@ namespace UnityEngine
             EngineHost.AddInvoke(this, methodName, time);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            EngineHost.CancelInvoke(this, methodName);
+        }
+
         // Coroutines: run to their first yield now, then from the frame loop.
 
         public Coroutine StartCoroutine(IEnumerator routine)
