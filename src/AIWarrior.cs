@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Fights for the opponent through the same calls the player's input makes: attacks of every type,
+/// Fights for the opponent through the same calls the player's input makes: attacks Combat allows,
 /// the guard and the bash, and steps back to keep its distance. It reacts to the player's attacks
 /// after a short delay, by guarding or by the attack type that beats the player's; higher levels
 /// react more often and decide faster. The choices are drawn with UnityEngine.Random.
@@ -121,7 +121,7 @@ public class AIWarrior : MonoBehaviour {
 			warrior.SetAction (Warrior.Action.Fast);
 		} else if (roll < 0.65f) {
 			warrior.SetAction (Warrior.Action.Power);
-		} else if (roll < 0.9f) {
+		} else if (roll < 0.9f || !Combat.useCarefulPower) {
 			warrior.SetAction (Warrior.Action.CarefulFast);
 		} else {
 			warrior.SetAction (Warrior.Action.CarefulPower);
@@ -141,9 +141,9 @@ public class AIWarrior : MonoBehaviour {
 		case Attack.Type.Fast:
 			return Warrior.Action.Power;
 		case Attack.Type.Power:
-			return Random.value < 0.5f ? Warrior.Action.CarefulFast : Warrior.Action.CarefulPower;
+			return !Combat.useCarefulPower || Random.value < 0.5f ? Warrior.Action.CarefulFast : Warrior.Action.CarefulPower;
 		case Attack.Type.CarefulFast:
-			return Random.value < 0.5f ? Warrior.Action.Fast : Warrior.Action.CarefulPower;
+			return !Combat.useCarefulPower || Random.value < 0.5f ? Warrior.Action.Fast : Warrior.Action.CarefulPower;
 		default:
 			return Warrior.Action.Fast;
 		}

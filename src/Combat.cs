@@ -739,6 +739,7 @@ public class Combat : MonoBehaviour {
 		}
 		state = Gamestate.Play;
 		Game.Instance.State = Gamestate.Play;
+		Game.IsPaused = false;
 		combatEndedTime = 0;
 		startButtonPos.y = Screen.height * 3; //Put the button out of screen.
 		if ( AmbientMusic.Instance ) {
@@ -995,6 +996,7 @@ public class Combat : MonoBehaviour {
 		// isQuitting stops OnGUI, and enabled = false stops Update, before control returns to the
 		// adventure.
 		isQuitting = true;
+		Game.IsPaused = false;
 
 		enabled = false;
 

@@ -31,7 +31,7 @@ public class CombatCamera : MonoBehaviour {
 		if (across.sqrMagnitude < 0.0001f) {
 			across = Vector3.right;
 		}
-		Vector3 side = Vector3.Cross (across.normalized, Vector3.up);
+		Vector3 side = Vector3.Cross (Vector3.up, across.normalized);
 
 		if (Combat.state == Gamestate.Intro) {
 			introOffset = Mathf.Max (0, introOffset - moveSpeedIntro * Time.deltaTime);

@@ -32,9 +32,17 @@ public class CombatTests
 		Assert.Equal(Gamestate.Play, Combat.state);
 		Warrior player = combat.warriorOne, opponent = combat.warriorTwo;
 		Assert.NotNull(opponent.GetComponent<AIWarrior>());
+		// The camera stands on the player's side: the player on the left, as the names and panels are.
+		Assert.True(Camera.main.WorldToScreenPoint(player.transform.position).x < Camera.main.WorldToScreenPoint(opponent.transform.position).x);
+		// Left alone a while, the AI never swings the careful power attack that Combat switches off.
+		List<Attack.Type> swings = new List<Attack.Type>();
+		opponent.OnStartAttack += swings.Add;
+		Harness.Do("wait 20");
+		Assert.DoesNotContain(Attack.Type.CarefulPower, swings);
 
 		// The shield button (the AI held back meanwhile): held it guards, let go it lowers; a short press bashes.
 		opponent.GetComponent<AIWarrior>().enabled = false;
+		Harness.Do("wait 2");
 		EngineHost.HoldKey(KeyCode.Alpha1, 0.5f);
 		EngineHost.RunSeconds(0.3f);
 		Assert.True(player.IsGuardUp);
@@ -59,9 +67,12 @@ public class CombatTests
 		Assert.Equal(1, Player.GetCareerData().victories);
 		Assert.Equal(1, Player.Instance.totalStats.defeatedClans[(int)Clan.Bear]);
 
-		Harness.Do("click Continue", "wait 1");
+		// Paused after the fight, Continue still leaves the arena unpaused, the stat panels closed.
+		Harness.Do("tap PauseButton", "click Continue", "wait 1");
+		Assert.False(Game.IsPaused);
 		string after = Harness.Screen();
 		Assert.Contains("The Well Is Quiet", after);
+		Assert.DoesNotContain("label: Hakon the Loud", after);
 		Assert.DoesNotContain("Glory +", after);
 		Assert.DoesNotContain("Untouched", after);
 	}
@@ -82,7 +93,11 @@ public class CombatTests
 			Assert.Empty(raised);
 
 			ToArena(1);
-			Harness.Do("click Fight!", "wait 1", "click Fight", "wait 0.5");
+			// Paused in the intro, Fight still starts the fight unpaused.
+			Harness.Do("click Fight!", "wait 1", "tap PauseButton", "click Fight", "wait 0.5");
+			Assert.False(Game.IsPaused);
+			Assert.Equal(new[] { true, false }, raised);
+			raised.Clear();
 			Harness.Do("tap PauseButton");
 			Assert.True(Game.IsPaused);
 			Assert.Equal(0f, Time.timeScale);
