@@ -215,6 +215,8 @@ public class JourneyTests
 		Assert.Equal(font, ScreenManager.Instance.fontScale, 3);
 		Harness.Do("click Character");
 		See("label: Level 1, 18 years old", "button: Close");
+		// Only the adventure hides while the sheet shows: the managers stay on.
+		Assert.True(SaveManager.Instance.gameObject.activeInHierarchy);
 		Harness.Do("click Close", "click Lend her 10 silver for new twine");
 		See("Not enough $", "label: Nets on the Shore");
 
