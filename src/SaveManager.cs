@@ -87,7 +87,7 @@ public class SaveManager : MonoBehaviour
 
 	/// <summary>
 	/// Set when a conflict has put the cloud copy in LocalSave: until the game has loaded it, the
-	/// player's data is the device's stale game, and nothing is collected or synced.
+	/// player's data is the device's stale game, and Save neither collects, writes nor syncs.
 	/// </summary>
 	private bool reloadPending;
 
