@@ -46,10 +46,11 @@ public class AdventureList : MonoBehaviour {
 	
 	void Init()
 	{
-		// Rebuilt on every home load, which drops any sauna entry; saunaEntry keeps its reference,
-		// so Update does not add it again.
+		// Rebuilt on every home load, which drops any sauna entry; saunaEntry is cleared with it,
+		// so Update adds it again while wounds remain.
 		if (entries == null) entries = new List<ListEntry>();
 		else entries.Clear();
+		saunaEntry = null;
 		
 		// first entry is customization of character
 		entries.Add (new ListEntry("Customize Character", customizationEntry));

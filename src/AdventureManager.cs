@@ -203,9 +203,9 @@ public class AdventureManager : MonoBehaviour {
 
     void StartLoggindAdventure()
     {
-        // The guard only fires outside State.Adventure, so the event is not restarted when the
-        // object is re-enabled after the character menu.
-        if(islogginstats && AdventureState != State.Adventure)
+        // The guard keeps a running event from being started again, as when Update sees the
+        // first screen after OnEnable has started it.
+        if(islogginstats)
         {
             return; //This can get called when we 'pause the game' to open any other screens (from clicking char portrait).  That's NOT the end of the adventure  :)
         }
@@ -280,6 +280,7 @@ public class AdventureManager : MonoBehaviour {
                 // Rows are counted and then scaled by 9% of screen height. For example, 3 choices
                 // on the first screen give 3 + 2 + 1 = 6 rows, or 0.54 of the screen height.
                 float allHeight = currentScreen.choices.Count + 2; // 2 is roughly room need for "Return home" and "Cancel"
+                choicesRect.height = Screen.height * 0.45f;
                 if (pathCount == 0) {
                     allHeight += 1; // Make room for "Cancel" choice
                     choicesRect.height += Screen.height * 0.09f;
@@ -319,6 +320,8 @@ public class AdventureManager : MonoBehaviour {
                     }
                     ClearMessage();
                     ChooseReturnHome();
+                    GUI.EndGroup();
+                    GUI.EndScrollView();
                     return;
                 }
                 else if(currentScreen.choices == null){
@@ -408,6 +411,8 @@ public class AdventureManager : MonoBehaviour {
                                 SoundManager.PlaySound(SoundManager.SoundEffect.Break);
                                 message = "Not enough $";
                             }
+                            GUI.EndGroup();
+                            GUI.EndScrollView();
                             return;
                         }
                         choicesId++;
@@ -436,12 +441,16 @@ public class AdventureManager : MonoBehaviour {
 
                                 ChooseReturnHome();
                             }
+                            GUI.EndGroup();
+                            GUI.EndScrollView();
                             return;
                         }
                     }
                     else if (pathCount == 0 && GUI.Button(new Rect(0, choicesId * Screen.height * 0.1f, Screen.height * 0.72f, Screen.height * 0.09f), "I'll think about it...", "btn_8x1")) {
                         SoundManager.PlaySound(SoundManager.SoundEffect.Click);
                         ChooseCancel();
+                        GUI.EndGroup();
+                        GUI.EndScrollView();
                         return;
                     }
                 }

@@ -355,7 +355,11 @@ public class CharacterData
 		// this list does not grow it.
 		foreach (string homeUpgradeId in result.homeUpgradesIds)
 		{
-			result.AddHomeUpgrade(Perk.Get(homeUpgradeId));
+			// Unknown home upgrade ids are skipped, as the legacy loaders do.
+			if (Perk.Get(homeUpgradeId) != null)
+			{
+				result.AddHomeUpgrade(Perk.Get(homeUpgradeId));
+			}
 		}
 		return result;
 	}
@@ -366,7 +370,11 @@ public class CharacterData
 			?? new CharacterData();
 		foreach (string homeUpgradeId in result.homeUpgradesIds)
 		{
-			result.AddHomeUpgrade(Perk.Get(homeUpgradeId));
+			// Unknown home upgrade ids are skipped, as the legacy loaders do.
+			if (Perk.Get(homeUpgradeId) != null)
+			{
+				result.AddHomeUpgrade(Perk.Get(homeUpgradeId));
+			}
 		}
 		return result;
 	}

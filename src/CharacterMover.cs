@@ -22,7 +22,10 @@ public class CharacterMover : MonoBehaviour
 		anim = GetComponent<Animation>();
 		controller = GetComponent<CharacterController>();
 		anim[walkAnimation.name].speed = animSpeed;
-		anim[runAnimation.name].speed = animSpeed;
+		if (runAnimation)
+		{
+			anim[runAnimation.name].speed = animSpeed;
+		}
 		transformPointer = transform;
 	}
 

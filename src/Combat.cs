@@ -693,7 +693,7 @@ public class Combat : MonoBehaviour {
 
 		if ( victim.state == Warrior.State.Attacking && victim.attack.hasHit == false ) {
 			if ( victim.attack.type == killer.attack.type ) {
-				if ( killer.combatData.dominance > victim.combatData.dominance ) {
+				if ( killer.combatData.dominance - victim.combatData.dominance >= 0.01f ) {
 					result.dominationDifference = killer.combatData.dominance - victim.combatData.dominance;
 					result.resultType = CombatHitDisplay.HitResultType.Dominance;
 				} else if ( Mathf.Abs ( killer.combatData.dominance - victim.combatData.dominance ) < 0.01f ) {
@@ -798,7 +798,9 @@ public class Combat : MonoBehaviour {
 		if ( !warriorOne.IsAlive ) {
 			healthDisplayOne.gameObject.SetActive ( false );
 
-			AmbientMusic.Instance.PlayMusic ( AmbientMusic.Instance.funeralMusic );
+			if ( AmbientMusic.Instance ) {
+				AmbientMusic.Instance.PlayMusic ( AmbientMusic.Instance.funeralMusic );
+			}
 			warriorTwo.Celebrate ( );
 
 

@@ -56,6 +56,9 @@ public class CombatTutorial : MonoBehaviour {
 		this.currentScreenIndex++;
 		
 		if (this.currentScreenIndex >= this.screenIds.Length) {
+			if (this.currentScreen != null) {
+				Resources.UnloadAsset(this.currentScreen);
+			}
 			this.currentScreen = null;
 			this.isDone = true;
 			return;

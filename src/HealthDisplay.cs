@@ -18,6 +18,11 @@ public class HealthDisplay : MonoBehaviour {
 	public float xDiff = 0.02f;
 
 	private void OnEnable() {
+		// OnDisable removed the wound handler; Init adds it only on the first build.
+		if (hasInitializedOnce && warrior) {
+			warrior.OnWound += TakeWound;
+		}
+
 		Warrior.OnWarriorInit += Init;
 	}
 
@@ -63,7 +68,7 @@ public class HealthDisplay : MonoBehaviour {
 			// runs rightward.
 			if (direction == 0) {
 				dir = 1;
-				heartPos -= transform.right * xDiff * (float)(hearts + 1) * 0.5f;
+				heartPos -= transform.right * xDiff * (float)(hearts - 1) * 0.5f;
 			}
 
 			for (int i = 0; i < hearts; i++) {
@@ -100,8 +105,8 @@ public class HealthDisplay : MonoBehaviour {
 			}
 
 			for (int i = 0; i < hearts; i++) {
-				// This loop steps before placing, so the rebuilt row is shifted one xDiff from the
-				// first build.
+				// This loop steps before placing, so a rebuilt row of direction 1 or -1 is shifted one
+				// xDiff from the first build.
 				heartPos += transform.right * dir * xDiff;
 				heartFilters[i] = ((GameObject)Instantiate(heartPrefab, heartPos, transform.rotation)).GetComponent<MeshFilter>();
 
@@ -131,7 +136,7 @@ public class HealthDisplay : MonoBehaviour {
 		// Skips slots that are absent or destroyed, so a count that grew since the last build
 		// doesn't throw here.
 		for (int i = 0; i < hearts; i++) {
-			if (heartFilters == null || !heartFilters[i] || heartFilters[i].mesh == null) {
+			if (heartFilters == null || i >= heartFilters.Length || !heartFilters[i] || heartFilters[i].mesh == null) {
 				continue;
 			}
 

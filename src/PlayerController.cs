@@ -32,7 +32,7 @@ public class PlayerController : MonoBehaviour {
 
     /// <summary>
     /// Seconds the pointer must be held before a move becomes a run. holdTimer counts up while the
-    /// button is down and is reset on release.
+    /// button is down and is reset on each press and release.
     /// </summary>
     private const float holdRunThreshold = 1f;
     private float holdTimer;
@@ -285,6 +285,12 @@ public class PlayerController : MonoBehaviour {
         if (cameraController == null && Home.Instance != null)
         {
             cameraController = Camera.main.GetComponent<CameraController>();
+        }
+
+        // Each press starts a new hold, wherever the last one was released.
+        if (Input.GetMouseButtonDown(0))
+        {
+            holdTimer = 0;
         }
 
         if (Game.Instance.State == Gamestate.Play && Time.deltaTime > 0 && !AdventureManager.Instance.enabled)

@@ -46,10 +46,9 @@ public class StaminaDisplay : MonoBehaviour {
 	}
 	
 	private void SetSize() {
-		// e.g. base stamina 27 gives 0.5, times 160 is 80 wide. The minWidth offset isn't added
-		// back, so 14 clamps up to 20 instead of mapping there.
+		// e.g. base stamina 27 gives 0.5, so 20 + 0.5 * 160 is 100 wide.
 		float percentComplete = (_warrior.combatData.baseStamina - staminaAtMinWidth) / (staminaAtMaxWidth - staminaAtMinWidth);
-		float width = Mathf.Clamp(percentComplete * (maxWidth - minWidth), minWidth, maxWidth);
+		float width = Mathf.Clamp(minWidth + percentComplete * (maxWidth - minWidth), minWidth, maxWidth);
 		Vector2 size = barNormal.rectTransform.sizeDelta;
 		size.x = width;
 		barNormal.rectTransform.sizeDelta = size;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,7 @@ public class CombatTests
 			Assert.Empty(raised);
 
 			ToArena(1);
+			Player.GetCharacterData().AddPerk("tough");
 			// Paused in the intro, Fight still starts the fight unpaused.
 			Harness.Do("click Fight!", "wait 1", "tap PauseButton", "click Fight", "wait 0.5");
 			Assert.False(Game.IsPaused);
@@ -119,6 +121,16 @@ public class CombatTests
 			Assert.False(AudioListener.pause);
 			Assert.Equal(new[] { true, false }, raised);
 			Assert.DoesNotContain("label: Hakon the Loud", Harness.Screen());
+
+			// Switched off and on again, the hearts still follow the player's wounds.
+			Combat combat = Object.FindObjectOfType<Combat>();
+			Transform hearts = combat.healthDisplayOne.transform;
+			int Empty() => Enumerable.Range(0, hearts.childCount).Count(i => hearts.GetChild(i).GetComponent<MeshFilter>().mesh.name == "HeartEmpty");
+			int empty = Empty();
+			combat.healthDisplayOne.enabled = false;
+			combat.healthDisplayOne.enabled = true;
+			combat.warriorOne.TakeHit(combat.warriorTwo, 100f);
+			Assert.Equal(empty + 1, Empty());
 		}
 		finally
 		{

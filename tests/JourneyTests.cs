@@ -168,6 +168,14 @@ public class JourneyTests
 		// Reaching a giver starts its adventure.
 		Harness.Do("tap Giver1", "wait 6");
 		See("label: A Challenge at the Well", "button: Knock him off it");
+
+		// A character made without a run clip still runs.
+		CharacterMover mover = CharacterFactory.Instance.GetHomeCharacter(Character).GetComponent<CharacterMover>();
+		mover.runAnimation = null;
+		Vector3 from = mover.transform.position;
+		mover.MoveTo(from + new Vector3(8, 0, 0), true);
+		EngineHost.RunSeconds(0.5f);
+		Assert.True(Vector3.Distance(from, mover.transform.position) > 1f, "runs without the clip");
 	}
 
 	[Fact]

@@ -17,6 +17,9 @@ public class SaveTests
 		Harness.Do("click Bear", "click Begin", "wait 1", "tap Giver1", "wait 4", "click Knock him off it", "click Fight!", "wait 3", "click Fight");
 		Combat combat = Object.FindObjectOfType<Combat>();
 		Player.GetCareerData().glory = 5000;
+		// An arena without its music still ends the fight.
+		Object.Destroy(AmbientMusic.Instance.gameObject);
+		EngineHost.RunFrame();
 		combat.warriorOne.TakeHit(combat.warriorTwo, 100f);
 		Harness.Do("wait 3", "click Continue", "wait 3");
 		string name = Player.GetCharacterData().name;
@@ -103,10 +106,12 @@ public class SaveTests
 		string path = Harness.NewDataPath();
 		CharacterData character = new CharacterData { name = "Old Torvi", level = 3, isAlive = true };
 		character.AddPerk("eagle_clan");
+		// A home upgrade that the game no longer has is skipped, in the V1 store and in the V2 save after it.
+		character.AddHomeUpgrade(Perk.Get("home_bed_straw"));
 		SaveManager.Store store = new SaveManager.Store();
 		object[] values = { "Character", character, "Career", new CareerData { money = 70 }, "PlayerData", new PlayerData { playerState = PlayerData.State.Home } };
 		for (int i = 0; i < values.Length; i += 2)
-			store.entries.Add(new SaveManager.StoreEntry { key = (string)values[i], json = JsonUtility.ToJson(values[i + 1]) });
+			store.entries.Add(new SaveManager.StoreEntry { key = (string)values[i], json = JsonUtility.ToJson(values[i + 1]).Replace("home_bed_straw", "home_bed_gone") });
 		File.WriteAllText(Path.Combine(path, "save_v1.json"), JsonUtility.ToJson(store));
 
 		Harness.Start(path);
@@ -116,7 +121,7 @@ public class SaveTests
 		Player.Save();
 
 		Harness.Start(path);
-		Assert.Equal((75, "Home"), (Player.GetCareerData().money, SceneManager.GetActiveScene().name));
+		Assert.Equal((75, "Home", "Old Torvi"), (Player.GetCareerData().money, SceneManager.GetActiveScene().name, Player.GetCharacterData().name));
 	}
 
 	[Fact]
