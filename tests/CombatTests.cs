@@ -41,7 +41,8 @@ public class CombatTests
 		Harness.Do("wait 20");
 		Assert.DoesNotContain(Attack.Type.CarefulPower, swings);
 
-		// The shield button (the AI held back meanwhile): held it guards, let go it lowers; a short press bashes.
+		// The shield button (the AI held back meanwhile): held it guards, let go it lowers; a short
+		// press bashes, and the bash lands on the opponent who is not attacking.
 		opponent.GetComponent<AIWarrior>().enabled = false;
 		Harness.Do("wait 2");
 		EngineHost.HoldKey(KeyCode.Alpha1, 0.5f);
@@ -50,7 +51,7 @@ public class CombatTests
 		EngineHost.RunSeconds(0.4f);
 		Assert.False(player.IsGuardUp);
 		Harness.Do("key Alpha1 0.05", "wait 1");
-		Assert.Equal(1, combat.stats.attacksBash);
+		Assert.Equal((1, 1), (combat.stats.attacksBash, combat.stats.hitsBash));
 		opponent.GetComponent<AIWarrior>().enabled = true;
 
 		for (int i = 0; i < 40 && Combat.state == Gamestate.Play; i++)
