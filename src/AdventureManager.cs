@@ -83,7 +83,7 @@ public class AdventureManager : MonoBehaviour {
 
     Texture screenBg;
 
-    bool islogginstats = false;
+    bool isLoggingStats = false;
 
     bool visitedSauna = false;
 
@@ -131,13 +131,13 @@ public class AdventureManager : MonoBehaviour {
     {
         Log("AdventureManager enabled");
         HealingScreen.OnSaunaOpen += OnSaunaOpen;
-        StartLoggindAdventure();
-        // This position is restored in Exit2 when the adventure closes.
+        StartLoggingAdventure();
+        // This position is restored in FinishExit when the adventure closes.
         if (Camera.main) {
             campos = Camera.main.transform.position;
         }
         if (Game.Instance) {
-            // Exit2 sets the state back to Play.
+            // FinishExit sets the state back to Play.
             Game.Instance.State = Gamestate.Uninteractive;
         }
         Resources.UnloadUnusedAssets();
@@ -178,7 +178,7 @@ public class AdventureManager : MonoBehaviour {
 
         if (isOpenForStatPurposes && !wasOpenForStatPurposes)
         {
-            StartLoggindAdventure();
+            StartLoggingAdventure();
         }
         else if (!isOpenForStatPurposes && wasOpenForStatPurposes)
         {
@@ -201,11 +201,11 @@ public class AdventureManager : MonoBehaviour {
         
     }
 
-    void StartLoggindAdventure()
+    void StartLoggingAdventure()
     {
         // The guard keeps a running event from being started again, as when Update sees the
         // first screen after OnEnable has started it.
-        if(islogginstats)
+        if(isLoggingStats)
         {
             return; //This can get called when we 'pause the game' to open any other screens (from clicking char portrait).  That's NOT the end of the adventure  :)
         }
@@ -216,13 +216,13 @@ public class AdventureManager : MonoBehaviour {
         parameters.Add("characterlevel", Player.GetCharacterData().level.ToString());
 
         GameStats.Log(eventName, parameters, true);
-        islogginstats = true;
+        isLoggingStats = true;
     }
     void EndLoggingAdventure()
     {
         // Without this guard a disable that follows an earlier end would close the timed event
         // twice.
-        if(!islogginstats)
+        if(!isLoggingStats)
         {
             return; //Can get called when we get to funeral
         }
@@ -232,7 +232,7 @@ public class AdventureManager : MonoBehaviour {
         parameters.Add("totalglory", Player.Instance.totalStats.totalGlory.ToString());
         parameters.Add("characterlevel", Player.GetCharacterData().level.ToString());
         GameStats.EndTimedEvent(eventName, parameters);
-        islogginstats = false;
+        isLoggingStats = false;
     }
 	
 	void OnGUI () {
@@ -251,8 +251,6 @@ public class AdventureManager : MonoBehaviour {
 
         if (AdventureState == State.Adventure && enabled) {
             if (currentScreen != null) {
-
-                AdventureChoice choice;
 
                 // An image released on a choice is loaded again here on demand.
                 GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), background);
@@ -333,8 +331,7 @@ public class AdventureManager : MonoBehaviour {
                     int choicesId = 0;
                     // choicesId only counts choices that are drawn, so choices whose requirements
                     // are unmet leave no gap in the list.
-                    foreach (AdventureChoice c in currentScreen.choices) {
-                        choice = c;
+                    foreach (AdventureChoice choice in currentScreen.choices) {
                         if (choice == null) {
                             return;
                         }
@@ -345,7 +342,7 @@ public class AdventureManager : MonoBehaviour {
                         if (choice.isFight) {
                             GUI.DrawTexture(new Rect(Screen.height * 0.72f, choicesId * Screen.height * 0.1f + Screen.height * 0.01f, Screen.height * 0.07f, Screen.height * 0.07f), fightSymbol);
                         }
-                        if (GUI.Button(new Rect(0, choicesId * Screen.height * 0.1f, Screen.height * 0.72f, Screen.height * 0.09f), c.text, "btn_8x1"))
+                        if (GUI.Button(new Rect(0, choicesId * Screen.height * 0.1f, Screen.height * 0.72f, Screen.height * 0.09f), choice.text, "btn_8x1"))
                         {
                             // Only an affordable choice is applied. Otherwise a message is
                             // appended under the text and the screen stays.
@@ -525,20 +522,20 @@ public class AdventureManager : MonoBehaviour {
 
     /// <summary>
     /// The state closes at once so OnGUI stops drawing the adventure. The rest runs 0.05 s later
-    /// through Invoke, which looks the method up by name, so renaming Exit2 breaks this.
+    /// through Invoke, which looks the method up by name, so renaming FinishExit breaks this.
     /// </summary>
     void Exit() {
         Log("AdventureManager.Exit");
         AdventureState = State.Closed;
-        Invoke("Exit2", 0.05f);
+        Invoke("FinishExit", 0.05f);
     }
 
     /// <summary>
     /// This restores the camera position saved in OnEnable and gives control back to the game. The
     /// player state is saved and written to disk.
     /// </summary>
-    void Exit2() {
-        Log("AdventureManager.Exit2");
+    void FinishExit() {
+        Log("AdventureManager.FinishExit");
         if (Camera.main) {
             Camera.main.transform.position = campos;
         }
@@ -556,7 +553,7 @@ public class AdventureManager : MonoBehaviour {
          
         Log("AdventureManager.ExitImmediate");
         AdventureState = State.Closed;
-        Exit2();
+        FinishExit();
     }
 
     void OnDisable() {//Called when we close the adventure AND when we paused pops to open another screen
@@ -709,7 +706,7 @@ public class AdventureManager : MonoBehaviour {
     /// </summary>
     public void StartCombat(bool doApplyChoice) {
 
-        #region Loggin
+        #region Logging
 
         string eventName = "combatpreview";
         Dictionary<string, string> parameters = new Dictionary<string, string>();
@@ -835,13 +832,13 @@ public class AdventureManager : MonoBehaviour {
             // The image is 35% of the screen width wide and centred vertically. A Clamp texture is
             // twice as tall. For example, at a width of 1280 it is 448 by 448, or 448 by 896 when
             // clamped.
-            float zoom = Screen.width * 0.35f;
-            float size = Screen.width * 0.35f;
+            float height = Screen.width * 0.35f;
+            float width = Screen.width * 0.35f;
             if (currentScreen.image.wrapMode.Equals(TextureWrapMode.Clamp))
             {
-                zoom *= 2;
+                height *= 2;
             }
-            imageRect = new Rect(Screen.width * 0.65f, Screen.height * 0.5f - zoom * 0.5f, size, zoom);
+            imageRect = new Rect(Screen.width * 0.65f, Screen.height * 0.5f - height * 0.5f, width, height);
         }
     }
 
@@ -1084,7 +1081,7 @@ public class AdventureManager : MonoBehaviour {
     // This is called when player's home is loaded with the stuff from the player data
     public void LoadFromSave(int currentEntryPoint, int currentScreenId, int lastChoiceId) {
 
-        #region Loggin
+        #region Logging
 
         Log("Loading AdventureManager from save with " + currentEntryPoint + "-" + currentScreenId + "-" + lastChoiceId);
         #endregion

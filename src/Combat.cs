@@ -471,7 +471,7 @@ public class Combat : MonoBehaviour {
         // Projects the weapon onto the segment from attacker to enemy. It returns the squared gap
         // between that point and the enemy, so the weapon counts by how far along the line it
         // reaches, not by its sideways offset.
-        Vector2 point = GetClosestPointDistanceToEndPoint(new Vector2(pos.x, pos.z), new Vector2(enemyPos.x, enemyPos.z), new Vector2(weaponPos.x, weaponPos.z));
+        Vector2 point = GetClosestPointOnSegment(new Vector2(pos.x, pos.z), new Vector2(enemyPos.x, enemyPos.z), new Vector2(weaponPos.x, weaponPos.z));
 
         return Vector2.SqrMagnitude ( point - new Vector2 ( enemyPos.x , enemyPos.z ) );
 	}
@@ -481,7 +481,7 @@ public class Combat : MonoBehaviour {
     /// gives t 0.25 and point (1,0). P(6,1) gives t 1.5, clamped to B at (4,0). A and B must
     /// differ; when they coincide, ab2 is zero and t is not a number.
     /// </summary>
-    public static Vector2 GetClosestPointDistanceToEndPoint(Vector2 A, Vector2 B, Vector2 P)
+    public static Vector2 GetClosestPointOnSegment(Vector2 A, Vector2 B, Vector2 P)
     {
         Vector2 AP = P - A;     // Vector AP
         Vector2 AB = B - A;     // Vector AB
@@ -546,9 +546,7 @@ public class Combat : MonoBehaviour {
 			// EndCombat parks the button at three screen heights. It slides up at a quarter height
 			// per second, taking about 8.6 seconds to reach 0.85. Any key pressed more than 2
 			// seconds after the end snaps it there.
-			bool anyKeyDown = Input.anyKey; // any button pressed
-
-			if ( anyKeyDown && (Time.time - combatEndedTime > 2f) ) {
+			if ( Input.anyKey && (Time.time - combatEndedTime > 2f) ) {
 				startButtonPos.y = Screen.height * 0.85f;
 			}
 			if ( startButtonPos.y > Screen.height * 0.85f ) {
@@ -658,21 +656,21 @@ public class Combat : MonoBehaviour {
 		// from resolving again on a later frame, and a counter-hit checked in the same frame sees
 		// this attack as already landed.
 		killer.attack.hasHit = true;
-		AttackResult attack = GetHitResult ( killer , victim );
+		AttackResult result = GetHitResult ( killer , victim );
 
-		if ( attack.resultType != CombatHitDisplay.HitResultType.None && attack.resultType != CombatHitDisplay.HitResultType.Draw ) {
-			RegisterHit ( killer , victim , attack );
-			victim.TakeHit ( killer , attack.dominationDifference );		// Register Damage with the victim
+		if ( result.resultType != CombatHitDisplay.HitResultType.None && result.resultType != CombatHitDisplay.HitResultType.Draw ) {
+			RegisterHit ( killer , victim , result );
+			victim.TakeHit ( killer , result.dominationDifference );		// Register Damage with the victim
 
 
-			combatHitDisplay.Show ( attack.resultType ,
+			combatHitDisplay.Show ( result.resultType ,
 									warriorOne == killer ? CombatHitDisplay.Winner.Player : CombatHitDisplay.Winner.Opponent ,
 									warriorOne.attack.type ,
 									warriorTwo.attack.type ,
 									warriorOne.combatData.dominance ,
 									warriorTwo.combatData.dominance );
 		}
-		else if (attack.resultType == CombatHitDisplay.HitResultType.Draw ) {
+		else if (result.resultType == CombatHitDisplay.HitResultType.Draw ) {
 			SoundManager.PlaySound (SoundManager.SoundEffect.SwordClang);
 
 			killer.QuickBlock ();
@@ -1036,8 +1034,8 @@ public class Combat : MonoBehaviour {
 			stats.attacksPower++;
 		}
 	}
-	private void RegisterHit ( Warrior attacker , Warrior receiver , AttackResult attack ) {
-		RegisterHit ( attacker , receiver , attack.resultType == CombatHitDisplay.HitResultType.Dominance , attack.dominationDifference );
+	private void RegisterHit ( Warrior attacker , Warrior receiver , AttackResult result ) {
+		RegisterHit ( attacker , receiver , result.resultType == CombatHitDisplay.HitResultType.Dominance , result.dominationDifference );
 	}
 
 	private void RegisterHit ( Warrior attacker , Warrior receiver , bool isDominance , float domDiff ) {

@@ -126,7 +126,7 @@ public class Player : MonoBehaviour
                     if (GameVersion.ShouldDebug()) Debug.Log("Reloading game");
                     // An adventure still closing is dropped: its exit would write this device's
                     // adventure into the reloaded data.
-                    AdventureManager.Instance.CancelInvoke("Exit2");
+                    AdventureManager.Instance.CancelInvoke("FinishExit");
                     AdventureManager.Instance.enabled = false;
                     LoadData();
                     Game.IsPaused = false;
