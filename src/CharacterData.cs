@@ -533,20 +533,20 @@ public class CharacterData
         }
         if (items.Length > 4)
         {
-            string[] perksSplit = items[4].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < perksSplit.Length; i++)
+            string[] skinsSplit = items[4].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < skinsSplit.Length; i++)
             {
-                result.availableSkins.Add(perksSplit[i]);
+                result.availableSkins.Add(skinsSplit[i]);
             }
         }
         if (items.Length > 5)
         {
-            string[] perksSplit = items[5].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < perksSplit.Length; i++)
+            string[] equipmentSplit = items[5].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < equipmentSplit.Length; i++)
             {
                 // This appends to the default shield and weapon added by the constructor, without
                 // removing duplicates.
-                result.equipment.Add(perksSplit[i]);
+                result.equipment.Add(equipmentSplit[i]);
             }
         }
         if (items.Length > 6)
@@ -559,10 +559,10 @@ public class CharacterData
         }
         if (items.Length > 7)
         {
-            string[] perksSplit = items[7].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < perksSplit.Length; i++)
+            string[] selectedEquipmentSplit = items[7].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < selectedEquipmentSplit.Length; i++)
             {
-                result.selectedEquipment.Add(perksSplit[i]);
+                result.selectedEquipment.Add(selectedEquipmentSplit[i]);
             }
         }
         if (items.Length > 8)
@@ -590,13 +590,13 @@ public class CharacterData
         }
         if (items.Length > 12)
         {
-            string[] perksSplit = items[12].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < perksSplit.Length; i++)
+            string[] homeUpgradesSplit = items[12].Split(new char[] { separatorLevel2 }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < homeUpgradesSplit.Length; i++)
             {
                 // Unknown home upgrade ids are skipped.
-                if (Perk.Get(perksSplit[i]) != null)
+                if (Perk.Get(homeUpgradesSplit[i]) != null)
                 {
-                    result.AddHomeUpgrade(Perk.Get(perksSplit[i]));
+                    result.AddHomeUpgrade(Perk.Get(homeUpgradesSplit[i]));
                 }
             }
         }

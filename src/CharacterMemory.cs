@@ -127,9 +127,9 @@ public class CharacterMemory
 
 		if (data.ContainsKey("memory_count"))
 		{
-			int equipped = int.Parse(data["memory_count"] as string);
+			int memoryCount = int.Parse(data["memory_count"] as string);
 			careerData.memories = new List<string>();
-			for (int i = 0;i < equipped;i++)
+			for (int i = 0;i < memoryCount;i++)
 			{
 				careerData.memories.Add(data["memory_" + i] as string);
 			}
@@ -235,9 +235,7 @@ public class CharacterMemory
 	/// </summary>
 	public string ToString()
 	{
-		string result = string.Empty;
-		result = Name + ";" + Clan + ";" + Glory + ";" + Level + ";" + TimeOfDeath;
-		return result;
+		return Name + ";" + Clan + ";" + Glory + ";" + Level + ";" + TimeOfDeath;
 	}
 
 	public string ToJson()

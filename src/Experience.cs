@@ -21,8 +21,7 @@ public static class Experience {
 		// Total experience needed to reach a level, not the step between levels. With version 2,
 		// level 2 needs 1 * 2 * 150 = 300 and level 3 needs 2 * 3 * 150 = 900. Level 1 and level 0
 		// both give 0.
-		int exp = (level-1) * level * multiplier;
-		return exp;
+		return (level-1) * level * multiplier;
 	}
 
 	public static int GetExpForNextLevel (int currentLevel, int dataVersion) {

@@ -8,11 +8,11 @@ public static class Glory {
     public static int GetCombatGlory(CharacterData character, CharacterData opponent, float gloryFactor, bool isVictory) {
         // Sums both levels and scales by gloryFactor, e.g. levels 3 and 5 with factor 0.5 give 100
         // * 8 * 0.5 = 400.
-        return Mathf.RoundToInt((float) baseGlory * GetGloryFactor(character, opponent, gloryFactor));
+        return Mathf.RoundToInt(baseGlory * GetGloryFactor(character, opponent, gloryFactor));
     }
 
     public static float GetGloryFactor(CharacterData character, CharacterData opponent, float gloryFactor) {
-        return (float) (opponent.level + character.level) * gloryFactor;
+        return (opponent.level + character.level) * gloryFactor;
     }
 
     /// <summary>
@@ -110,7 +110,7 @@ public static class Glory {
         // Amounts below 100 give nothing, amounts up to 1000 pass through, and larger amounts are
         // capped, so 2500 gives 1000.
         if (money < baseGlory) return 0;
-        return Mathf.RoundToInt(Mathf.Clamp((float) money, 0f, 1000f));
+        return Mathf.RoundToInt(Mathf.Clamp(money, 0f, 1000f));
     }
 
     /// <summary>
