@@ -36,7 +36,7 @@ public static class GameVersion
 	/// <summary>
 	/// Keeps the first version that a legacy save recorded.
 	/// </summary>
-	public static void UpdateFirtsVersionStringLegacy(SaveManagerLegacy saveManager)
+	public static void UpdateFirstVersionStringLegacy(SaveManagerLegacy saveManager)
 	{
 		string firstVersion = saveManager.GetString("first_version");
 		if (!string.IsNullOrEmpty(firstVersion))

@@ -68,7 +68,7 @@ public class HealthDisplay : MonoBehaviour {
 			// runs rightward.
 			if (direction == 0) {
 				dir = 1;
-				heartPos -= transform.right * xDiff * (float)(hearts - 1) * 0.5f;
+				heartPos -= transform.right * xDiff * (hearts - 1) * 0.5f;
 			}
 
 			for (int i = 0; i < hearts; i++) {
@@ -101,7 +101,7 @@ public class HealthDisplay : MonoBehaviour {
 			
 			if (direction == 0) {
 				dir = 1;
-				heartPos -= transform.right * xDiff * (float)(hearts + 1) * 0.5f;
+				heartPos -= transform.right * xDiff * (hearts + 1) * 0.5f;
 			}
 
 			for (int i = 0; i < hearts; i++) {

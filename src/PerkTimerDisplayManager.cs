@@ -66,7 +66,7 @@ public class PerkTimerDisplayManager : MonoBehaviour {
 	}
 
 	private void Add (Perk perk) {
-		GameObject instanceGO = (GameObject)Instantiate (displayPrefab.gameObject);
+		GameObject instanceGO = Instantiate (displayPrefab.gameObject);
 		instanceGO.transform.parent = cachedTransform;
 		// Each new display sits yInterval below the last, in world space.
 		instanceGO.transform.position = cachedTransform.position - Vector3.up * yInterval * displays.Count;

@@ -261,7 +261,7 @@ public class Player : MonoBehaviour
         SaveManagerLegacy sm = new SaveManagerLegacy();
 
         // Make sure we try out all save slots, the one cycled automatically is just guess on what is "newest" save.
-        for (int attemptCount = 0; attemptCount < 5; attemptCount++)
+        for (int attemptCount = 0; attemptCount < SaveSlotCycler.slotCount; attemptCount++)
         {
             // The cycled slot is only a guess at the newest save. Up to five slots are walked
             // backwards, and the first one that exists wins.
@@ -280,7 +280,7 @@ public class Player : MonoBehaviour
                 SocialManager.MigrateSaveManager(sm);
                 UnlockManager.InitFromLegacy(sm);
                 EquipmentPersistentData.MigrateSaveManager(sm);
-                GameVersion.UpdateFirtsVersionStringLegacy(sm);
+                GameVersion.UpdateFirstVersionStringLegacy(sm);
                 PriorityMessageManager.MigrateSaveManager();
                 loaded = true;
                 break;
@@ -295,7 +295,7 @@ public class Player : MonoBehaviour
         if (loaded)
         {
             // Clears five slots so that none of the legacy saves can load again.
-            for (int attemptCount = 0; attemptCount < 5; attemptCount++)
+            for (int attemptCount = 0; attemptCount < SaveSlotCycler.slotCount; attemptCount++)
             {
                 // Clear every single one of the slots that we had so we do not ever load these again.
                 sm.ClearSave(SaveSlotCycler.GetNextSaveSlot());
@@ -511,9 +511,8 @@ public class Player : MonoBehaviour
         }
         else if (Player.GetPlayerData().playerState == PlayerData.State.Funeral)
         {
-            var choice = Player.GetPlayerData().lastChoice;
             // The last choice is handed to the adventure manager before the funeral scene loads.
-            AdventureManager.Instance.SetLastChoice(choice);
+            AdventureManager.Instance.SetLastChoice(Player.GetPlayerData().lastChoice);
             var sceneName = Funeral.GetFuneralScene(Player.GetCareerData());
             if (SceneManager.GetActiveScene().name != sceneName) LoadingScreen.SetLoading(true, "Obituary");
             SceneManager.LoadScene(sceneName);

@@ -175,14 +175,14 @@ public class PlayerController : MonoBehaviour {
         combatController.InitEquipment(true);
 
         // slight delay between creating character and spawning a shield
-        Invoke("InitHomeDelayd", 0.1f);
+        Invoke("InitHomeDelayed", 0.1f);
     }
 
     /// <summary>
     /// Called by name through Invoke in OnEnterHome. Renaming it without changing that string means
     /// the shield is never placed.
     /// </summary>
-    public void InitHomeDelayd()
+    public void InitHomeDelayed()
     {
         SetHomeShield();
     }

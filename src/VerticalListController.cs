@@ -34,7 +34,7 @@ public class VerticalListController : MonoBehaviour {
     /// </summary>
     public void UpdateList()
     {
-        float oHeight = 0;
+        float nextY = 0;
 
         for (int i = 0; i < rect.childCount; i++)
         {
@@ -42,13 +42,13 @@ public class VerticalListController : MonoBehaviour {
             RectTransform r = rect.GetChild(i) as RectTransform;
 
             Vector3 pos = r.localPosition;
-            pos.y = oHeight;
-            oHeight -= r.sizeDelta.y;
+            pos.y = nextY;
+            nextY -= r.sizeDelta.y;
             r.localPosition = pos;
         }
 
         Vector2 size = rect.sizeDelta;
-        size.y = -oHeight;
+        size.y = -nextY;
         rect.sizeDelta = size;
     }
 }
