@@ -76,8 +76,7 @@ public class AdventureList : MonoBehaviour {
 			}
 			else
 			{
-				Transform t = HealingScreen.Instance.transform;
-				saunaEntry = new ListEntry("Sauna (Heal)", t);
+				saunaEntry = new ListEntry("Sauna (Heal)", HealingScreen.Instance.transform);
 				// The sauna entry goes first so healing is listed at the top.
 				entries.Insert(0, saunaEntry);
 			}

@@ -40,10 +40,10 @@ public class Graveyard {
             var jsonObject = Json.Deserialize(json);
             // If the file is missing or its root is not an object, the result is an empty list.
             // Hashtable order is not kept, so nothing depends on stored order.
-            var jsonArray = jsonObject as Hashtable;
+            var jsonTable = jsonObject as Hashtable;
             var c = new List<CharacterMemory>();
-            if (jsonArray != null) {
-                foreach (DictionaryEntry entry in jsonArray) {
+            if (jsonTable != null) {
+                foreach (DictionaryEntry entry in jsonTable) {
                     c.Add(new CharacterMemory(entry.Value as string));
                 }
             }

@@ -81,8 +81,7 @@ public class QualityMenu : MonoBehaviour
 	public void AutoDetect()
 	{
 		// GetAutoQuality can only lower the level, so AutoDetect never raises quality above 4.
-		int autoLevel = GetAutoQuality();
-        SetQuality(autoLevel);
+        SetQuality(GetAutoQuality());
         // Saved here as well because SetQuality skips saving when the detected level equals the
         // current one.
         PlayerPrefs.SetInt("quality_level", QualitySettings.GetQualityLevel());

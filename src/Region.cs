@@ -26,8 +26,8 @@ public static class Region
     };
 
     // Gets the region based on entrypoint offset
-    // e.g. ruined village entrypoints ? 100-199
-    //      new regions' entrypoints ? 300-399
+    // e.g. ruined village entrypoints -> 100-199
+    //      new regions' entrypoints -> 300-399
     // !!! remember to fill entrypointOffsets above as needed !!!
     public static RegionId GetEntrypointRegion(int entrypointId)
     {

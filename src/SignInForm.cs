@@ -14,7 +14,7 @@ public class SignInForm : MonoBehaviour
     /// <summary>
     /// Seconds of unscaled time to wait for a login callback before treating it as failed.
     /// </summary>
-    private float syncTimeout = 50.0f;
+    private float loginTimeout = 50.0f;
 
     void OnDisable()
     {
@@ -192,7 +192,7 @@ public class SignInForm : MonoBehaviour
         }
 
         // Wait until the login has returned or timed out
-        while (!loginReturned && elapsedTime < syncTimeout)
+        while (!loginReturned && elapsedTime < loginTimeout)
         {
             // Unscaled time keeps the timeout running while the game is paused with timeScale at
             // zero.
